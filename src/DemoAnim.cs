@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty behaviour; attaching it has no effect.
+/// </summary>
+public class DemoAnim : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+
+
+
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+
+
+
+
+	
+	}
+}

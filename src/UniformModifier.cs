@@ -1,0 +1,30 @@
+using UnityEngine;
+using UnityEngine.UI.ProceduralImage;
+
+[ModifierID("Uniform")]
+public class UniformModifier : ProceduralImageModifier
+{
+    [SerializeField]
+    private float radius;
+
+    public float Radius
+    {
+        get
+        {
+            return radius;
+        }
+        set
+        {
+            radius = value;
+        }
+    }
+
+    /// <summary>
+    /// Every corner gets the same serialized radius whatever the rect size, unlike RoundModifier.
+    /// </summary>
+    public override Vector4 CalculateRadius(Rect imageRect)
+    {
+        var r = radius;
+        return new Vector4(r, r, r, r);
+    }
+}
