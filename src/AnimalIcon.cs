@@ -15,7 +15,7 @@ public class AnimalIcon : MonoBehaviour {
     /// Initialize the animal data.
     /// </summary>
     /// <param name="data">An Animal class instance.</param>
-    public void Init(Animal data, AnimalsLister _lister) {
+    public void Init(Animal data, AnimalsLister _lister = null) {
         animalData = data;
         this.name.text = data.name;
         lister = _lister;

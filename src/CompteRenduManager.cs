@@ -241,7 +241,7 @@ public class CompteRenduManager : MonoBehaviour
 					// Each preview overwrites the same file, then opens it with the system viewer.
 					string path = Application.persistentDataPath + "/prescription.pdf";
 					File.WriteAllBytes(path, response.Data);
-					System.Diagnostics.Process.Start(path);
+					System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(path) { UseShellExecute = true });
 				},
 				InterfaceManager.Instance.ShowError);
 
@@ -258,7 +258,7 @@ public class CompteRenduManager : MonoBehaviour
 				{
 					string path = Application.persistentDataPath + "/report.pdf";
 					File.WriteAllBytes(path, response.Data);
-					System.Diagnostics.Process.Start(path);
+					System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(path) { UseShellExecute = true });
 				},
 				InterfaceManager.Instance.ShowError);
 		}
@@ -432,7 +432,7 @@ public class CompteRenduManager : MonoBehaviour
         {
             string path = Application.persistentDataPath + "/prescription.pdf";
             File.WriteAllBytes(path, response.Data);
-            System.Diagnostics.Process.Start(path);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(path) { UseShellExecute = true });
         }).Catch(err => Debug.Log(err.Message));
     }
 }

@@ -8,6 +8,8 @@ using UnityEngine;
 /// </summary>
 public class GalraVoRequests
 {
+    public static string domain => RequestsManager.baseUrl;
+
     /// <summary>
     /// Sends no body, with the auth flag set. Success passes nothing back, so any reply text is
     /// dropped.

@@ -35,9 +35,9 @@ public class InterfaceManager : MonoBehaviour
         public GenericPopUp genericPopUp;
 
         // Generic request pop-up    
-        public void RequestModal(string title, Action validAction = null, Action cancelAction = null, string cancelButton="Annuler", string validButton="Valider")
+        public void RequestModal(string title, Action onAccept = null, Action cancelAction = null, string cancelText="Annuler", string acceptText="Valider")
         {
-            genericPopUp.DisplayModal(title, validAction, cancelAction, cancelButton, validButton);
+            genericPopUp.DisplayModal(title, onAccept, cancelAction, cancelText, acceptText);
         }
 
         public bool isOwner = false;
@@ -184,7 +184,7 @@ public class InterfaceManager : MonoBehaviour
        /// Re-showing the same prefab does nothing. Raycasts are off during the fade so input can't
        /// hit either panel, and currentPanel changes only after the fade ends.
        /// </summary>
-       public void ShowScreen(CustomPanel prefab, object payload, bool isReturn = false, float durationTime=0.5f)
+       public void ShowScreen(CustomPanel prefab, object payload = null, bool isReturn = false, float durationTime=0.5f)
             {
             if (currentPrefab == prefab)
                 return;

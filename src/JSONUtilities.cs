@@ -7,7 +7,7 @@ using UnityEngine;
 
 public static class JSONUtilities
 {
-    public static String GetCleanString(JSONObject obj)
+    public static String GetCleanString(this JSONObject obj)
 		{
        if (obj == null || obj.IsNull)
 			return null;

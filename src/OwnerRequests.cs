@@ -1,5 +1,5 @@
 using System;
-using GalraVoRead = Proyecto26.RequestsManager;
+using GalraVoRead = RequestsManager;
 using UnityEngine;
 using UnityEngine.Networking;
 using Proyecto26;

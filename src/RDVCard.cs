@@ -40,7 +40,7 @@ public class RDVCard : MonoBehaviour
         FindObjectOfType<ClinicConsultationLister>()?.CancelAppointment(this);
     }
     void DisplayDocument(string path)  {
-        Process.Start(path);
+        Process.Start(new ProcessStartInfo(path) { UseShellExecute = true });
     }
 
     public void OpenCR()

@@ -23,7 +23,7 @@ public static class RequestsManager
     static RequestPayload currentRequest = null;
 
     static string _authToken = null;
-    static string baseUrl = "https://api.service.example/api/";
+    public static string baseUrl = Environment.GetEnvironmentVariable("API_BASE_URL") ?? "https://api.service.example/api/";
     /// <summary>
     /// Read lazily from PlayerPrefs on first use. The setter writes every new value straight back,
     /// so the token survives restarts.
