@@ -1,0 +1,6 @@
+// Stand-in for the Microsoft App Center SDK's Unity components (crash reporting is not done here).
+using UnityEngine;
+
+public class AppCenterBehavior : MonoBehaviour { }
+
+public class AppCenterSettingsAdvanced { }
