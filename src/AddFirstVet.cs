@@ -14,7 +14,7 @@ public class AddFirstVet : MonoBehaviour, IPayloadReceiver {
             if(payload is Consultation) {
                 endPopUp.DisplayPopUp(payload as Consultation);
             } else {
-                vetPopUp.Activate();
+                vetPopUp.Activate(null, true);
             }
         }
     }

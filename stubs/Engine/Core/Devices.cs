@@ -7,6 +7,13 @@ namespace UnityEngine
     {
         public string name { get; internal set; }
         public bool isFrontFacing { get; internal set; }
+        // The stand-in cameras report no resolution list.
+        public Resolution[] availableResolutions { get { return null; } }
+    }
+
+    public struct Resolution
+    {
+        public int width, height;
     }
 
     public class WebCamTexture : Texture
