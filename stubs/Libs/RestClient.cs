@@ -59,7 +59,7 @@ namespace RSG
             OnSettled(() =>
             {
                 try { handler(); }
-                catch (Exception e) { next.Reject(e); return; }
+                catch (Exception e) { UnityEngine.Debug.LogException(e); next.Reject(e); return; }
                 next.Resolve();
             });
             return next;

@@ -87,8 +87,31 @@ namespace UnityEngine
                     if (need != null && GetComponent(need) == null) AddComponent(need);
             }
             Component c = AddComponentSilently(componentType);
+            if (InTemplate) SerializedDefaults(c);
             Scene.Refresh(this);
             return c;
+        }
+
+        bool InTemplate
+        {
+            get
+            {
+                for (Transform t = rectTransform; t != null; t = t.parentInternal)
+                    if (t.gameObjectInternal.prefabTemplate) return true;
+                return false;
+            }
+        }
+
+        // A script put on a template in the editor has its serialized events and lists made empty,
+        // as Unity's serialization gives them, never null.
+        static void SerializedDefaults(Component c)
+        {
+            for (Type t = c.GetType(); t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType)
+                foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
+                    | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                    if (f.GetValue(c) == null && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !typeof(Delegate).IsAssignableFrom(f.FieldType)
+                        && (f.FieldType.Namespace == "UnityEngine.Events" || (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))))
+                        f.SetValue(c, Activator.CreateInstance(f.FieldType));
         }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
