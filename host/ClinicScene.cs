@@ -181,6 +181,14 @@ public static class ClinicScene
         account.passwordEdit = password;
         Ui.Button(tabs[4], "Enregistrer", account.PrepareRequest);
         Ui.Button(tabs[4], "Changer le mot de passe", account.EditPassword);
+        // The file browser's open and save samples.
+        Transform files = Ui.Go("Fichiers", tabs[4]).transform;
+        Text read = Ui.Add<Text>("Texte lu", files);
+        Sample<CanvasSampleOpenFileText>(files, "Ouvrir un texte").output = read;
+        Sample<CanvasSampleOpenFileTextMultiple>(files, "Ouvrir des textes").output = read;
+        Sample<CanvasSampleOpenFileImage>(files, "Ouvrir une image").output = Ui.Add<RawImage>("Image lue", files);
+        Sample<CanvasSampleSaveFileText>(files, "Enregistrer un texte");
+        Sample<CanvasSampleSaveFileImage>(files, "Enregistrer une image");
 
         // Prices: one module per consultation type, entered with tax.
         EditTarifs prices = tabs[5].gameObject.AddComponent<EditTarifs>();
@@ -202,5 +210,13 @@ public static class ClinicScene
         EndConsultPopUp end = Ui.Fill(Ui.Add<EndConsultPopUp>("Consultation terminée", board, false));
         Ui.Button(end.transform, "Fermer", () => end.gameObject.SetActive(false));
         firstVet.endPopUp = end;
+    }
+
+    // A sample button (its Button comes with it) labelled with its name.
+    static T Sample<T>(Transform parent, string name) where T : Component
+    {
+        T sample = Ui.Add<T>(name, parent);
+        Ui.Text(sample.transform, "Label", name);
+        return sample;
     }
 }
