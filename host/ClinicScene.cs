@@ -60,6 +60,7 @@ public static class ClinicScene
         confirm.pw1 = Ui.Field(confirm.transform, "motDePasse", true);
         confirm.pw2 = Ui.Field(confirm.transform, "motDePasse2", true);
         Ui.Button(confirm.transform, "Confirmer", confirm.Confirm);
+        Ui.Button(confirm.transform, "Fermer", () => confirm.gameObject.SetActive(false));
 
         // Appointments: requests and upcoming ones, the assign pop-up, the live consultation.
         CustomPanel live = CallScene.Clinic(dashboard);
@@ -110,13 +111,13 @@ public static class ClinicScene
         AndroidImageLoader gallery = vetPopUp.gameObject.AddComponent<AndroidImageLoader>();
         gallery.displayer = photo;
         Ui.Button(vetPopUp.transform, "Choisir une photo", gallery.AskForImage);
+        // The signature pad: the drawing canvas and its button.
         GameObject pad = Ui.Go("Signature", vetPopUp.transform, false);
-        pad.AddComponent<RawImage>();
-        pad.AddComponent<FreeDraw.Drawable>();
+        GameObject drawing = Ui.Go("Dessin", pad.transform);
         SignatureHandler signing = pad.AddComponent<SignatureHandler>();
         signing.displayer = signature;
-        signing.image = pad.GetComponent<RawImage>();
-        signing.drawable = pad.GetComponent<FreeDraw.Drawable>();
+        signing.image = drawing.AddComponent<RawImage>();
+        signing.drawable = drawing.AddComponent<FreeDraw.Drawable>();
         Ui.Button(pad.transform, "Valider la signature", signing.Validate);
         Ui.Button(vetPopUp.transform, "Signer", () => pad.SetActive(true));
         vetPopUp.buttonTextObject = Ui.Button(vetPopUp.transform, "Enregistrer", vetPopUp.Submit).GetComponentInChildren<TMP_Text>(true);
@@ -200,6 +201,7 @@ public static class ClinicScene
             ConsultationType.TYPE type = (ConsultationType.TYPE)i;
             TarifModule module = Ui.Add<TarifModule>(ConsultationType.GetLabelFromType(type), tabs[5]);
             module.consultType = type;
+            Ui.Text(module.transform, "Type", ConsultationType.GetLabelFromType(type));
             module.passwordConfirm = confirm;
             module.displayTarif = Ui.Text(module.transform, "Tarif");
             module.inputfield = Ui.Field(module.transform, keys[i]);

@@ -124,7 +124,7 @@ public class HostConsole
 
     static string Label(GameObject go)
     {
-        TMP_Text text = go.GetComponentInChildren<TMP_Text>(true);
+        TMP_Text text = go.GetComponentInChildren<TMP_Text>();
         return text == null ? null : Plain(text.text);
     }
 
@@ -235,7 +235,7 @@ public class HostConsole
         {
             string label = Label(go);
             line = "(" + go.name.Replace("(Clone)", "") + ")" + (label != null && label != go.name ? " " + label : "") + (button != null && !button.interactable ? " [disabled]" : "");
-            leaf = go.GetComponentsInChildren<TMP_Text>().Length > 1;
+            leaf = false;
         }
         else if (displayer != null) line = "{" + go.name + ": " + Picture(displayer.image.mainTexture) + "}";
         else if (raw != null && raw.texture != null && raw.enabled) line = "{" + go.name + ": " + Picture(raw.texture) + "}";

@@ -81,9 +81,9 @@ public static class OwnerScene
             ConsultationType.TYPE type = (ConsultationType.TYPE)i;
             Icon icon = Ui.Add<Icon>(ConsultationType.GetLabelFromType(type), types.transform);
             icon.Value = type.ToString();
+            Ui.MakeButton(icon.gameObject, () => types.Select(icon));
             icon.selectObject = Ui.Text(icon.transform, "Choisi", "✓").gameObject;
             icon.selectObject.SetActive(false);
-            Ui.MakeButton(icon.gameObject, () => types.Select(icon));
         }
         schedule.typeLister = types;
         types.selectCallback.AddListener(schedule.UpdateView);

@@ -25,14 +25,16 @@ namespace UnityEngine
             Time.frameCount++;
             Input.NextFrame();
 
-            foreach (Behaviour b in Scene.pendingStarts.ToArray())
-            {
-                Scene.pendingStarts.Remove(b);
-                if (b.started || !b.isActiveAndEnabled) continue;
-                b.started = true;
-                System.Collections.IEnumerator routine = Scene.Call(b, "Start") as System.Collections.IEnumerator;
-                if (routine != null) ((MonoBehaviour)b).StartCoroutine(routine);
-            }
+            // Objects created by a Start get theirs in the same frame, before any Update (as in Unity).
+            while (Scene.pendingStarts.Count > 0)
+                foreach (Behaviour b in Scene.pendingStarts.ToArray())
+                {
+                    Scene.pendingStarts.Remove(b);
+                    if (b.started || !b.isActiveAndEnabled) continue;
+                    b.started = true;
+                    System.Collections.IEnumerator routine = Scene.Call(b, "Start") as System.Collections.IEnumerator;
+                    if (routine != null) ((MonoBehaviour)b).StartCoroutine(routine);
+                }
             foreach (MonoBehaviour b in Scene.behaviours.ToArray())
                 if (b.started && b.isActiveAndEnabled) Scene.Call(b, "Update");
             Coroutines.RunFrame(false);

@@ -59,7 +59,8 @@ namespace RSG
             OnSettled(() =>
             {
                 try { handler(); }
-                catch (Exception e) { UnityEngine.Debug.LogException(e); next.Reject(e); return; }
+                // A rejection that Then passes on is not logged, only a handler's own exception.
+                catch (Exception e) { if (e != error) UnityEngine.Debug.LogException(e); next.Reject(e); return; }
                 next.Resolve();
             });
             return next;
