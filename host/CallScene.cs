@@ -17,6 +17,7 @@ public static class CallScene
         PicturesRoaster roaster = live.GetComponentInChildren<PicturesRoaster>();
         ScreenshotTaker taker = call.ui.uRemoteVideoImage.GetComponent<ScreenshotTaker>();
         VideoLibrary library = live.GetComponentInChildren<VideoLibrary>(true);
+        GameObject view = call.ui.uRemoteVideoImage.transform.parent.gameObject;
 
         // During the call: pictures of the owner's camera, the video library, pause and hang-up.
         GameObject controls = Ui.Go("Commandes", panel);
@@ -38,7 +39,7 @@ public static class CallScene
         TakenPicture picture = EngineLoop.CreatePrefab("Photo").AddComponent<TakenPicture>();
         picture.rawImage = picture.gameObject.AddComponent<RawImage>();
         picture.contourImage = Ui.Add<ProceduralImage>("Contour", picture.transform);
-        picture.tick = Ui.Text(picture.transform, "Coche", "✓ au compte-rendu").gameObject;
+        picture.tick = Ui.Text(picture.transform, "Label", "✓ au compte-rendu").gameObject;
         picture.tick.SetActive(false);
         roaster.picturePrefab = picture.gameObject;
         roaster.previewImage = Ui.Add<RawImage>("Aperçu", roaster.transform);
@@ -66,7 +67,7 @@ public static class CallScene
         editor.topRight = Ui.Go("Coin haut droit", frame).transform;
         editor.topRight.localPosition = new Vector3(360, 480, 0);
         editor.inputField = Ui.Field(editor.transform, "annotation");
-        Ui.Button(editor.transform, "Ajouter au compte-rendu", editor.Validate);
+        Ui.Button(editor.transform, "Valider l'annotation", editor.Validate);
         Ui.Button(editor.transform, "Fermer", editor.Close);
         roaster.pictureEditor = editor;
 
@@ -75,7 +76,7 @@ public static class CallScene
         library.videosObjectChat = Ui.Go("Vidéos chats", library.transform);
         library.videosTransformChat = library.videosObjectChat.transform;
         VideoThumbnail thumbnail = EngineLoop.CreatePrefab("Vidéo").AddComponent<VideoThumbnail>();
-        thumbnail.text = Ui.Text(thumbnail.transform, "Titre");
+        thumbnail.text = Ui.Text(thumbnail.transform, "Label");
         thumbnail.rawImage = Ui.Add<RawImage>("Miniature", thumbnail.transform);
         thumbnail.contourImage = Ui.Add<ProceduralImage>("Contour", thumbnail.transform);
         thumbnail.obscur = Ui.Go("Voile", thumbnail.transform);
@@ -130,6 +131,7 @@ public static class CallScene
         Ui.Button(finish.transform, "Aperçu de l'ordonnance", finish.PrescriptionPreview);
         Ui.Button(finish.transform, "Terminer la consultation", report.FinishCall);
         call.hangUpEvent.AddListener(() => controls.SetActive(false));
+        call.hangUpEvent.AddListener(() => view.SetActive(false));
         call.hangUpEvent.AddListener(() => after.SetActive(true));
         call.hangUpEvent.AddListener(() => roaster.SetCR(true));
 
@@ -194,37 +196,39 @@ public static class CallScene
         if (owner) Ui.Set(state, "galraVoCam", root.AddComponent<CameraGalraVo>());
         else Ui.Fill(call);
 
-        ui.uRemoteVideoImage = Ui.Add<RawImage>(owner ? "Vidéo du vétérinaire" : "Vidéo du client", live.transform);
-        ui.uLocalVideoImage = Ui.Add<RawImage>("Ma vidéo", live.transform);
+        // The call's view (the clinic hides it after the hang-up, the report stays).
+        Transform view = Ui.Go("Appel", live.transform).transform;
+        ui.uRemoteVideoImage = Ui.Add<RawImage>(owner ? "Vidéo du vétérinaire" : "Vidéo du client", view);
+        ui.uLocalVideoImage = Ui.Add<RawImage>("Ma vidéo", view);
         if (owner) Ui.Set(ui.uLocalVideoImage.gameObject.AddComponent<IOSAdjust>(), "stateHandler", state);
         else Ui.Set(ui.uRemoteVideoImage.gameObject.AddComponent<ImageAdjusterGalraVo>(), "stateHandler", state);
         PicturesRoaster roaster = Ui.Add<PicturesRoaster>("Photos", live.transform);
-        roaster.pictureImage = Ui.Add<RawImage>("Photo partagée", Ui.Go("Partage", live.transform, false).transform);
+        roaster.pictureImage = Ui.Add<RawImage>("Photo partagée", Ui.Go("Partage", view, false).transform);
         ScreenshotTaker taker = (owner ? ui.uLocalVideoImage : ui.uRemoteVideoImage).gameObject.AddComponent<ScreenshotTaker>();
         taker.local = !owner;
         taker.callApp = owner ? null : app;
         taker.picturesRoaster = roaster;
         Ui.Set(taker, "stateHandler", state);
 
-        call.loader = Ui.Go("Attente", live.transform);
+        call.loader = Ui.Go("Attente", view);
         call.waitingGameObject = Ui.Text(call.loader.transform, "En attente", owner ? "En attente de votre vétérinaire" : "En attente du client...").gameObject;
         if (owner) call.waitingGameObject.AddComponent<RollingText>();
         call.readyGameObject = Ui.Go("Prêt", call.loader.transform, false);
         Ui.Text(call.readyGameObject.transform, "Message", owner ? "Votre vétérinaire est prêt." : "Le client est connecté.");
         call.startButton = Ui.Button(call.readyGameObject.transform, owner ? "Rejoindre l'appel" : "Démarrer", call.HideLoader);
 
-        HangUpPopUp hangUp = Ui.Add<HangUpPopUp>("Appel interrompu", live.transform, false);
+        HangUpPopUp hangUp = Ui.Add<HangUpPopUp>("Appel interrompu", view, false);
         Ui.Set(hangUp, "message", Ui.Text(hangUp.transform, "Message"));
         Ui.Set(hangUp, "countdown", Ui.Text(hangUp.transform, "Décompte"));
         Ui.Set(hangUp, "refreshButton", Ui.Button(hangUp.transform, "Actualiser", hangUp.Hide));
-        GameObject pause = Ui.Text(live.transform, "Pause", "La consultation est en pause : votre interlocuteur va revenir.").gameObject;
+        GameObject pause = Ui.Text(view, "Pause", "La consultation est en pause : votre interlocuteur va revenir.").gameObject;
         pause.SetActive(false);
         Ui.Set(hangUp, "pauseObject", pause);
         call.connectionHangedUpWaiter = hangUp;
 
-        VideoLibrary library = Ui.Add<VideoLibrary>("Vidéothèque", live.transform, owner);
+        VideoLibrary library = Ui.Add<VideoLibrary>("Vidéothèque", view, owner);
         library.callApp = app;
-        library.videoPlayer = Ui.Add<VideoPlayer>("Vidéo", live.transform, false);
+        library.videoPlayer = Ui.Add<VideoPlayer>("Vidéo", view, false);
         Ui.Button(library.videoPlayer.transform, "Arrêter la vidéo", library.RequestStopVideo);
         library.libraryData = ScriptableObject.CreateInstance<VideoDataLibrary>();
         library.libraryData.library = new List<VideoData>();
@@ -272,11 +276,11 @@ public static class CallScene
         typed.minLength = 1;
         AutoCompleteEntry suggestion = EngineLoop.CreatePrefab("Suggestion").AddComponent<AutoCompleteEntry>();
         suggestion.gameObject.AddComponent<Image>();
-        suggestion.text = Ui.Text(suggestion.transform, "Texte");
+        suggestion.text = Ui.Text(suggestion.transform, "Label");
         typed.prefabEntry = suggestion.gameObject;
         CategoryEntry category = EngineLoop.CreatePrefab("Catégorie").AddComponent<CategoryEntry>();
         category.gameObject.AddComponent<Image>();
-        category.text = Ui.Text(category.transform, "Texte");
+        category.text = Ui.Text(category.transform, "Label");
         category.viewport = Ui.Go("Sous-liste", category.transform, false);
         category.listTransform = category.viewport.transform;
         category.prefabEntry = suggestion.gameObject;

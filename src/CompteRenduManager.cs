@@ -272,7 +272,7 @@ public class CompteRenduManager : MonoBehaviour
         float price = cattc - cattc*discountValue;
         consult.paymentAmount = (float)Math.Round(price*100)/100f;
         // The withheld part is sent in cents: 50.00 - 40.00 gives 1000.
-        int delayedPayment = (int)((cattc - consult.paymentAmount) * 100);
+        int delayedPayment = (int)Math.Round((cattc - consult.paymentAmount) * 100);
         JSONObject bodyObject = GetConsultationJSON();
         bodyObject.AddField("discount", delayedPayment);
         if (consult!= null)
