@@ -208,6 +208,7 @@ public class OwnerTests
             Assert.Contains("Tarif : 30.00€.", app.Screen);
             app.Do("click Confirmer");
             Assert.Contains("Paiement échoué pour raison : 402 - Payment not received", app.Screen);
+            Assert.DoesNotContain("Chargement...", app.Screen);
             Assert.Null(app.Store.Consultations[2].PaidAt);
 
             // Paid on the page this time (the billing stand-in only takes the test's payment).

@@ -364,8 +364,10 @@ namespace ApiServer
                     (int code, string message) = k == null ? (404, "Consultation not found")
                         : !(store.Sessions.TryGetValue(token, out int user) && user == k.Owner.User.Id) ? (401, "Unauthorized")
                         : k.PaidAt == null ? (402, "Payment not received") : (0, null);
-                    return Results.Redirect(code == 0 ? "galravo://complete?message=" + Uri.EscapeDataString(token)
-                        : $"galravo://error?code={code}&message={Uri.EscapeDataString(message)}");
+                    // The page hands back to the app at once, as the real page does once paid or refused.
+                    string back = code == 0 ? "galravo://complete?message=" + Uri.EscapeDataString(token)
+                        : $"galravo://error?code={code}&amp;message={Uri.EscapeDataString(message)}";
+                    return Results.Content($"<html><head><meta http-equiv=\"refresh\" content=\"0;url={back}\"></head><body>Paiement</body></html>", "text/html");
                 }
             });
             app.Map("/signaling", relay.Handle);

@@ -2,6 +2,8 @@
 // by hand so that a navigation to a registered scheme becomes OnMessageReceived, and the shown page is printed on
 // stdout (the host's screen). The Back key (Escape) closes the view through OnShouldClose.
 using System;
+using System.Text.RegularExpressions;
+using System.Net;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -127,6 +129,9 @@ public class UniWebView : MonoBehaviour
             }
             if (shown) Console.WriteLine("WebView: " + url + " (" + status + ")");
             OnPageFinished?.Invoke(this, status, url);
+            // A page that refreshes to another address at once is followed, as a browser does.
+            Match refresh = Regex.Match(html, "http-equiv=\"refresh\" content=\"0;url=([^\"]+)\"", RegexOptions.IgnoreCase);
+            if (refresh.Success && this != null) Navigate(new Uri(target, WebUtility.HtmlDecode(refresh.Groups[1].Value)));
         });
     }
 
