@@ -2,7 +2,11 @@
 // played through the host's console with simulated time.
 using System;
 using System.IO;
+using System.Linq;
+using System.Net.Http;
 using System.Reflection;
+using System.Text.Json;
+using System.Text.Json.Nodes;
 using ApiServer;
 using UnityEngine;
 using Xunit;
@@ -23,6 +27,30 @@ public sealed class App : IDisposable
     }
 
     public Store Store { get { return Server.Store; } }
+
+    static readonly HttpClient http = new HttpClient();
+
+    // A route of the API stand-in called as another client calls it (data: JSON text or an object); returns the reply's data.
+    public JsonNode Api(string method, string path, string token, object data = null)
+    {
+        return JsonNode.Parse(Send(method, path, token, data).Content.ReadAsStringAsync().Result)["data"];
+    }
+
+    // Logs in through the API stand-in; returns the session token.
+    public string Login(string email, string password)
+    {
+        return Send("POST", "auth/login", null, new { email, password }).Headers.GetValues("Authorization").Single();
+    }
+
+    HttpResponseMessage Send(string method, string path, string token, object data)
+    {
+        HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(method), Server.Url + "/api/" + path);
+        if (token != null) request.Headers.TryAddWithoutValidation("Authorization", token);
+        if (data != null) request.Content = new StringContent("{\"data\":" + (data as string ?? JsonSerializer.Serialize(data)) + "}");
+        HttpResponseMessage response = http.Send(request);
+        Assert.True(response.IsSuccessStatusCode, path + ": " + response.Content.ReadAsStringAsync().Result);
+        return response;
+    }
 
     // Starts (or restarts, keeping its saved data) the clinic or the owner app.
     public App Start(bool owner, string version = null)

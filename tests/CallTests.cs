@@ -19,45 +19,23 @@ using Xunit;
 
 public class CallTests
 {
-    static readonly HttpClient http = new HttpClient();
-
-    static JsonNode Api(App app, string method, string path, string token, string data, Action<HttpResponseMessage> response = null)
-    {
-        HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(method), app.Server.Url + "/api/" + path);
-        request.Content = new StringContent("{\"data\":" + data + "}", Encoding.UTF8, "application/json");
-        if (token != null) request.Headers.TryAddWithoutValidation("Authorization", token);
-        HttpResponseMessage answer = http.Send(request);
-        string text = answer.Content.ReadAsStringAsync().Result;
-        Assert.True(answer.IsSuccessStatusCode, path + ": " + text);
-        response?.Invoke(answer);
-        return JsonNode.Parse(text)["data"];
-    }
-
-    static string Login(App app, string email)
-    {
-        string token = null;
-        Api(app, "POST", "auth/login", null, "{\"email\":\"" + email + "\",\"password\":\"motdepasse1\"}",
-            r => token = r.Headers.GetValues("Authorization").First());
-        return token;
-    }
-
     // As the apps do it: the clinic signs up (a consultation at `price` before tax) and adds a vet, the owner signs up
     // with the clinic's code, adds a dog and books; the booking is paid and the clinic schedules it now.
     static int Book(App app, string price = "25", bool hungUp = false)
     {
-        string code = (string)Api(app, "POST", "clinics", null, "{\"name\":\"Clinique du Lac\",\"phone\":\"0102030405\",\"email\":\"clinique@lac.fr\"," +
+        string code = (string)app.Api("POST", "clinics", null, "{\"name\":\"Clinique du Lac\",\"phone\":\"0102030405\",\"email\":\"clinique@lac.fr\"," +
             "\"password\":\"motdepasse1\",\"priceConsultation\":\"" + price + "\"}")["clinicCode"];
-        string clinic = Login(app, "clinique@lac.fr");
-        JsonNode vet = Api(app, "POST", "vets", clinic, "{\"firstname\":\"Jean\",\"lastname\":\"Morel\"}")["id"];
-        Api(app, "POST", "owners", null, "{\"civility\":2,\"firstname\":\"Anne\",\"lastname\":\"Roux\",\"phone\":\"+33-612345678\"," +
+        string clinic = app.Login("clinique@lac.fr", "motdepasse1");
+        JsonNode vet = app.Api("POST", "vets", clinic, "{\"firstname\":\"Jean\",\"lastname\":\"Morel\"}")["id"];
+        app.Api("POST", "owners", null, "{\"civility\":2,\"firstname\":\"Anne\",\"lastname\":\"Roux\",\"phone\":\"+33-612345678\"," +
             "\"email\":\"anne@roux.fr\",\"password\":\"motdepasse1\",\"clinicCode\":\"" + code + "\"}");
-        string owner = Login(app, "anne@roux.fr");
-        JsonNode dog = Api(app, "POST", "animals", owner, "{\"name\":\"Rex\",\"species\":\"DOG\",\"sex\":\"1\",\"weight\":\"30\",\"birthDate\":\"2019-05-01\"}")["id"];
-        int id = (int)Api(app, "POST", "consultations", owner, "{\"type\":\"CONSLT\",\"animalId\":" + dog + "}")["consultationId"];
+        string owner = app.Login("anne@roux.fr", "motdepasse1");
+        JsonNode dog = app.Api("POST", "animals", owner, "{\"name\":\"Rex\",\"species\":\"DOG\",\"sex\":\"1\",\"weight\":\"30\",\"birthDate\":\"2019-05-01\"}")["id"];
+        int id = (int)app.Api("POST", "consultations", owner, "{\"type\":\"CONSLT\",\"animalId\":" + dog + "}")["consultationId"];
         app.Store.MarkPaid(id);
         string now = DateTimeOffset.Now.ToString("yyyy-MM-ddTHH:mm:sszzz", CultureInfo.InvariantCulture);
-        Api(app, "PATCH", "consultations/" + id, clinic, "{\"scheduldedAt\":\"" + now + "\",\"vetId\":" + vet + "}");
-        if (hungUp) Api(app, "PATCH", "live/hangup/" + id, clinic, "{}");
+        app.Api("PATCH", "consultations/" + id, clinic, "{\"scheduldedAt\":\"" + now + "\",\"vetId\":" + vet + "}");
+        if (hungUp) app.Api("PATCH", "live/hangup/" + id, clinic, "{}");
         return id;
     }
 

@@ -12,33 +12,15 @@ public class ClinicTests
     const string SignUp = "type name Clinique du Parc|type phone 0102030405|type email parc@vet.fr|type password secret12|type confirmation secret12|"
         + "type address_1 1 rue des Lilas|type city Lyon|type bankName BNP|type bankAccountName Parc|type bankAccountIBAN FR76 3000 6000 0112 3456 7890 189|"
         + "type bankAccountBIC BNPAFRPP";
-    static readonly HttpClient http = new HttpClient();
-
-    // A call to the API stand-in as another client makes it (the owner app's routes, the live routes); returns its data.
-    static JsonNode Api(App app, string method, string path, string token, string data = null)
-    {
-        HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(method), app.Server.Url + "/api/" + path);
-        if (token != null) request.Headers.TryAddWithoutValidation("Authorization", token);
-        if (data != null) request.Content = new StringContent("{\"data\":" + data + "}");
-        HttpResponseMessage response = http.Send(request);
-        Assert.True(response.IsSuccessStatusCode, path + ": " + response.Content.ReadAsStringAsync().Result);
-        return response.Headers.TryGetValues("Authorization", out var session) ? session.First() : JsonNode.Parse(response.Content.ReadAsStringAsync().Result)["data"];
-    }
-
-    static string Session(App app, string email)
-    {
-        return (string)Api(app, "POST", "auth/login", null, "{\"email\":\"" + email + "\",\"password\":\"secret12\"}");
-    }
-
     // A clinic that signed up earlier (partner "Aucun"), with the given vets; returns its session.
     static string Clinic(App app, params string[] vets)
     {
-        Api(app, "POST", "clinics", null, "{\"name\":\"Clinique du Parc\",\"phone\":\"+33-0102030405\",\"email\":\"parc@vet.fr\",\"password\":\"secret12\","
+        app.Api("POST", "clinics", null, "{\"name\":\"Clinique du Parc\",\"phone\":\"+33-0102030405\",\"email\":\"parc@vet.fr\",\"password\":\"secret12\","
             + "\"address_1\":\"1 rue des Lilas\",\"city\":\"Lyon\",\"bankName\":\"BNP\",\"bankAccountName\":\"Parc\",\"bankAccountIBAN\":\"FR7630006000011234567890189\","
             + "\"bankAccountBIC\":\"BNPAFRPP\",\"howYouFoundUs\":\"Aucun\"}");
-        string token = Session(app, "parc@vet.fr");
+        string token = app.Login("parc@vet.fr", "secret12");
         foreach (string vet in vets)
-            Api(app, "POST", "vets", token, "{\"firstname\":\"" + vet.Split(' ')[0] + "\",\"lastname\":\"" + vet.Split(' ')[1] + "\"}");
+            app.Api("POST", "vets", token, "{\"firstname\":\"" + vet.Split(' ')[0] + "\",\"lastname\":\"" + vet.Split(' ')[1] + "\"}");
         return token;
     }
 
@@ -46,11 +28,11 @@ public class ClinicTests
     static string Owner(App app, string name, string phone, params string[] animals)
     {
         string code = app.Store.Clinics.Values.First().Code;
-        Api(app, "POST", "owners", null, "{\"civility\":\"2\",\"firstname\":\"Alice\",\"lastname\":\"" + name + "\",\"phone\":\"" + phone
+        app.Api("POST", "owners", null, "{\"civility\":\"2\",\"firstname\":\"Alice\",\"lastname\":\"" + name + "\",\"phone\":\"" + phone
             + "\",\"email\":\"" + name + "@mail.fr\",\"password\":\"secret12\",\"clinicCode\":\"" + code + "\"}");
-        string token = Session(app, name + "@mail.fr");
+        string token = app.Login(name + "@mail.fr", "secret12");
         foreach (string animal in animals)
-            Api(app, "POST", "animals", token, "{\"name\":\"" + animal.Split(' ')[0] + "\",\"species\":\"" + animal.Split(' ')[1] + "\"}");
+            app.Api("POST", "animals", token, "{\"name\":\"" + animal.Split(' ')[0] + "\",\"species\":\"" + animal.Split(' ')[1] + "\"}");
         return token;
     }
 
@@ -144,7 +126,7 @@ public class ClinicTests
             Assert.Single(app.Store.Sessions);
             app.Start(false);
             Assert.Contains("== Connexion ==", app.Screen);
-            Api(app, "POST", "vets", clinic, "{\"firstname\":\"Jeanne\",\"lastname\":\"Martin\"}");
+            app.Api("POST", "vets", clinic, "{\"firstname\":\"Jeanne\",\"lastname\":\"Martin\"}");
             screen = LogIn(app);
             Assert.Contains("== Tableau de bord ==", screen);
             Assert.DoesNotContain("premier vétérinaire", screen);
@@ -328,10 +310,10 @@ public class ClinicTests
         using (App app = new App())
         {
             string clinic = Clinic(app, "Jeanne Martin", "Paul Roux");
-            Api(app, "PATCH", "clinics/1", clinic, "{\"password\":\"secret12\",\"priceConsultation\":\"50\"}");
+            app.Api("PATCH", "clinics/1", clinic, "{\"password\":\"secret12\",\"priceConsultation\":\"50\"}");
             string owner = Owner(app, "Durand", "0611223344", "Rex DOG", "Minou CAT");
-            Api(app, "POST", "consultations", owner, "{\"type\":\"PREVNT\",\"animalId\":\"1\"}");
-            Api(app, "POST", "consultations", owner, "{\"type\":\"CONSLT\",\"animalId\":\"2\"}");
+            app.Api("POST", "consultations", owner, "{\"type\":\"PREVNT\",\"animalId\":\"1\"}");
+            app.Api("POST", "consultations", owner, "{\"type\":\"CONSLT\",\"animalId\":\"2\"}");
             app.Start(false);
             string screen = LogIn(app);
             Assert.Contains("Rex\n  {Photo: picture 64x64}\n  (Planifier)\n  (Refuser)\n  (en attente de validation)\n  Conseil.", Requests(screen));
@@ -371,10 +353,10 @@ public class ClinicTests
         string owner = Owner(app, "Durand", "0611223344", "Rex DOG", "Minou CAT", "Tom CAT");
         for (int id = 1; id <= 3; id++)
         {
-            Api(app, "POST", "consultations", owner, "{\"type\":\"PREVNT\",\"animalId\":\"" + id + "\"}");
-            Api(app, "PATCH", "consultations/" + id, clinic, "{\"scheduldedAt\":\"" + DateTimeOffset.Now.ToString("yyyy-MM-ddTHH:mm:sszzz") + "\",\"vetId\":\"" + Math.Min(id, 2) + "\"}");
+            app.Api("POST", "consultations", owner, "{\"type\":\"PREVNT\",\"animalId\":\"" + id + "\"}");
+            app.Api("PATCH", "consultations/" + id, clinic, "{\"scheduldedAt\":\"" + DateTimeOffset.Now.ToString("yyyy-MM-ddTHH:mm:sszzz") + "\",\"vetId\":\"" + Math.Min(id, 2) + "\"}");
             if (id < 3)
-                Api(app, "PATCH", "live/finish/" + id, clinic, "{\"reportReasons\":\"Toux\",\"reportRecommandations\":\"Sirop\",\"discount\":\"0\"}");
+                app.Api("PATCH", "live/finish/" + id, clinic, "{\"reportReasons\":\"Toux\",\"reportRecommandations\":\"Sirop\",\"discount\":\"0\"}");
         }
         app.Start(false);
         LogIn(app);

@@ -12,48 +12,28 @@ using Xunit;
 public class OwnerTests
 {
     const string Email = "alice@mail.fr", Password = "motdepasse1";
-    static readonly HttpClient http = new HttpClient();
-
-    // A route of the API stand-in, called as the clinic app or a sign-up page calls it; returns the reply's data.
-    static JsonNode Api(App app, string method, string path, object data = null, string token = null)
-    {
-        HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(method), app.Server.Url + "/api/" + path);
-        if (data != null) request.Content = new StringContent(JsonSerializer.Serialize(new { data }));
-        if (token != null) request.Headers.TryAddWithoutValidation("Authorization", token);
-        HttpResponseMessage response = http.Send(request);
-        string body = response.Content.ReadAsStringAsync().Result;
-        Assert.True(response.IsSuccessStatusCode, path + ": " + body);
-        return JsonNode.Parse(body)["data"];
-    }
-
-    static string Login(App app, string email, string password)
-    {
-        HttpResponseMessage response = http.PostAsync(app.Server.Url + "/api/auth/login", new StringContent(JsonSerializer.Serialize(new { data = new { email, password } }))).Result;
-        return response.Headers.GetValues("Authorization").Single();
-    }
-
     class World { public string Clinic, Owner; public int Vet, Rex; }
 
     // The clinic (with its vet) and its client Alice with her dog Rex, signed up through the server's routes.
     static World Setup(App app, string phone = "+33-0102030405")
     {
         World w = new World();
-        string code = (string)Api(app, "POST", "clinics", new { email = "clinique@vet.fr", password = "secret123", name = "Clinique du Parc", phone, priceConsultation = "25", priceUrgency = "40" })["clinicCode"];
-        w.Clinic = Login(app, "clinique@vet.fr", "secret123");
-        w.Vet = (int)Api(app, "POST", "vets", new { firstname = "Paul", lastname = "Durand" }, w.Clinic)["id"];
-        Api(app, "POST", "owners", new { civility = "2", firstname = "Alice", lastname = "Martin", phone = "+33-0601020304", email = Email, password = Password, clinicCode = code });
-        w.Owner = Login(app, Email, Password);
-        w.Rex = (int)Api(app, "POST", "animals", new { name = "Rex", species = "DOG", sex = "1", birthDate = "2018-05-01" }, w.Owner)["id"];
+        string code = (string)app.Api("POST", "clinics", null, new { email = "clinique@vet.fr", password = "secret123", name = "Clinique du Parc", phone, priceConsultation = "25", priceUrgency = "40" })["clinicCode"];
+        w.Clinic = app.Login("clinique@vet.fr", "secret123");
+        w.Vet = (int)app.Api("POST", "vets", w.Clinic, new { firstname = "Paul", lastname = "Durand" })["id"];
+        app.Api("POST", "owners", null, new { civility = "2", firstname = "Alice", lastname = "Martin", phone = "+33-0601020304", email = Email, password = Password, clinicCode = code });
+        w.Owner = app.Login(Email, Password);
+        w.Rex = (int)app.Api("POST", "animals", w.Owner, new { name = "Rex", species = "DOG", sex = "1", birthDate = "2018-05-01" })["id"];
         return w;
     }
 
     // A booking by Alice for Rex (paid at once when it has a price), given a time that many minutes from now by the clinic.
     static int Book(App app, World w, string type, double minutes)
     {
-        int id = (int)Api(app, "POST", "consultations", new { type, animalId = w.Rex.ToString() }, w.Owner)["consultationId"];
+        int id = (int)app.Api("POST", "consultations", w.Owner, new { type, animalId = w.Rex.ToString() })["consultationId"];
         if (type == "CONSLT") app.Store.MarkPaid(id);
         string at = DateTimeOffset.Now.AddMinutes(minutes).ToString("yyyy-MM-ddTHH:mm:sszzz");
-        Api(app, "PATCH", "consultations/" + id, new { scheduldedAt = at, vetId = w.Vet.ToString() }, w.Clinic);
+        app.Api("PATCH", "consultations/" + id, w.Clinic, new { scheduldedAt = at, vetId = w.Vet.ToString() });
         return id;
     }
 
@@ -93,7 +73,7 @@ public class OwnerTests
     {
         using (App app = new App())
         {
-            string code = (string)Api(app, "POST", "clinics", new { email = "clinique@vet.fr", password = "secret123", name = "Clinique du Parc" })["clinicCode"];
+            string code = (string)app.Api("POST", "clinics", null, new { email = "clinique@vet.fr", password = "secret123", name = "Clinique du Parc" })["clinicCode"];
             app.Start(true).Do("click Créer un compte", "click Mme", "type firstname Alice", "type lastname Martin", "type phone 0601020304",
                 "type email " + Email, "type password " + Password, "type clinicCode " + code, "click Valider l'inscription");
             Assert.StartsWith("== Connexion ==", app.Screen);
@@ -241,7 +221,7 @@ public class OwnerTests
             Assert.Null(app.Store.Consultations[soon].CanceledAt);
 
             // The vet starts the call: the next poll offers to resume it.
-            Api(app, "PATCH", "live/call/" + soon, null, w.Clinic);
+            app.Api("PATCH", "live/call/" + soon, w.Clinic);
             app.Do("wait 31");
             Assert.Contains("Votre consultation (Conseil) pour Rex est en cours.", app.Screen);
             Assert.Contains("(Démarrer la consultation) Reprendre la consultation", app.Screen);
@@ -286,9 +266,9 @@ public class OwnerTests
         {
             World w = Setup(app);
             int id = Book(app, w, "CONSLT", -20);
-            Api(app, "PATCH", "live/call/" + id, null, w.Clinic);
-            Api(app, "PATCH", "live/finish/" + id, new { reportReasons = "Toux", reportExamination = "RAS", reportHypotheses = "Rhume",
-                reportTakeActions = "Repos", reportRecommandations = "Sirop 5 ml", discount = "500" }, w.Clinic);
+            app.Api("PATCH", "live/call/" + id, w.Clinic);
+            app.Api("PATCH", "live/finish/" + id, w.Clinic, new { reportReasons = "Toux", reportExamination = "RAS", reportHypotheses = "Rhume",
+                reportTakeActions = "Repos", reportRecommandations = "Sirop 5 ml", discount = "500" });
             SignIn(app);
             app.Do("click Historique");
             Assert.Contains("Aucune consultation à venir.\n  Passées\n  Rex", app.Screen);
@@ -357,7 +337,7 @@ public class OwnerTests
         using (App app = new App())
         {
             World w = Setup(app);
-            Api(app, "PATCH", "animals/" + w.Rex, new { photo = Convert.ToBase64String(new Texture2D(32, 16).EncodeToPNG()) }, w.Owner);
+            app.Api("PATCH", "animals/" + w.Rex, w.Owner, new { photo = Convert.ToBase64String(new Texture2D(32, 16).EncodeToPNG()) });
             app.Start(true);
             JSONObject login = JSONObject.Create();
             login.AddField("email", Email);
@@ -376,7 +356,7 @@ public class OwnerTests
             Assert.True(File.Exists(file));
 
             // A new photo on the server: the cache answers at once with the old one until a forced load.
-            Api(app, "PATCH", "animals/" + w.Rex, new { photo = Convert.ToBase64String(new Texture2D(8, 8).EncodeToPNG()) }, w.Owner);
+            app.Api("PATCH", "animals/" + w.Rex, w.Owner, new { photo = Convert.ToBase64String(new Texture2D(8, 8).EncodeToPNG()) });
             AnimalPicturesManager.Instance.RequestAnimalPicture(w.Rex, t => cached = t);
             Assert.Same(first, cached);
             AnimalPicturesManager.Instance.RequestAnimalPicture(w.Rex, t => forced = t, true);
