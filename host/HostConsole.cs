@@ -225,11 +225,12 @@ public class HostConsole
         TMP_Text text = go.GetComponent<TMP_Text>();
         Text legacy = go.GetComponent<Text>();
         Button button = go.GetComponent<Button>();
+        UnityEngine.Video.VideoPlayer video = go.GetComponent<UnityEngine.Video.VideoPlayer>();
         if (field != null) line = go.name + ": [" + (field.textComponent != null ? field.textComponent.text : field.text) + "]";
         else if (dropdown != null) line = go.name + ": <" + (dropdown.options.Count > 0 ? dropdown.options[dropdown.value].text : "") + "> of " + string.Join(" | ", dropdown.options.Select(o => o.text));
         else if (slider != null) line = go.name + ": " + slider.value.ToString(CultureInfo.InvariantCulture);
         else if (calendar != null) line = go.name + ": " + calendar.DateTime.ToString("yyyy-MM-dd");
-        else if (go.GetComponent<UnityEngine.Video.VideoPlayer>() != null) { line = "[vidéo " + go.GetComponent<UnityEngine.Video.VideoPlayer>().url + "]"; leaf = false; }
+        else if (video != null) { line = "[vidéo " + video.url + "]"; leaf = false; }
         else if (go.GetComponent<CustomPanel>() != null) { line = "== " + go.name.Replace("(Clone)", "") + " =="; leaf = false; }
         else if (Clickable(go))
         {
