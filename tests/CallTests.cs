@@ -57,6 +57,18 @@ public class CallTests
         Assert.True(seen(app.Screen), app.Screen);
     }
 
+    // The vet in a started call, the owner's side (front camera, showing) played by the returned peer.
+    static Peer Started(App app, out int id)
+    {
+        id = Book(app);
+        Clinic(app);
+        app.Do("click Démarrer");
+        Peer owner = new Peer(app, id, "480x640", "True:True:True:True");
+        Until(app, s => s.Contains("Le client est connecté."));
+        app.Do("click Démarrer");
+        return owner;
+    }
+
     static string Data(string file) { return Path.Combine(Application.persistentDataPath, file); }
 
     static bool IsPdf(string path) { return File.ReadAllText(path).StartsWith("%PDF"); }
@@ -158,13 +170,10 @@ public class CallTests
     {
         using (App app = new App())
         {
-            int id = Book(app);
-            Clinic(app);
-            app.Do("click Démarrer");
-            using (Peer owner = new Peer(app, id, "480x640", "True:True:True:True"))
+            int id;
+            using (Peer owner = Started(app, out id))
             {
-                Until(app, s => s.Contains("Le client est connecté."));
-                app.Do("click Démarrer", "click Prendre une photo");
+                app.Do("click Prendre une photo");
                 Until(app, s => owner.Heard("msg screenshot|") && s.Contains("(Photo)"));
                 Assert.True(File.Exists(Data(id + "-0.png")));
                 app.Do("click Photo");
@@ -189,13 +198,10 @@ public class CallTests
     {
         using (App app = new App())
         {
-            int id = Book(app);
-            Clinic(app);
-            app.Do("click Démarrer");
-            using (Peer owner = new Peer(app, id, "480x640", "True:True:True:True"))
+            int id;
+            using (Peer owner = Started(app, out id))
             {
-                Until(app, s => s.Contains("Le client est connecté."));
-                app.Do("click Démarrer", "click Vidéothèque");
+                app.Do("click Vidéothèque");
                 Assert.Contains("(Chiens) [disabled]", app.Screen);
                 Assert.Contains("(Vidéo) Repos strict", app.Screen);
                 Assert.Contains("(Lancer la vidéo) [disabled]", app.Screen);
