@@ -19,12 +19,13 @@ public class AssignConsultation : MonoBehaviour {
 
     private Dictionary<string, int> veterinariesDico;
     private Consultation curConsult;
+    private string contactNameTemplate, contactPhoneTemplate;
 
     /// <summary>
     /// Dropdown order follows GetVets, and each option's text is the key used to look up the vet
-    /// id.
+    /// id. Filled each time the pop-up opens, so vets added or deleted meanwhile are in step.
     /// </summary>
-    void Awake() {
+    void OnEnable() {
         veterinariesDico = new Dictionary<string, int>();
         List<Veterinary> vetList = ClinicManager.Instance.GetVets();
         List<TMP_Dropdown.OptionData> options = new List<TMP_Dropdown.OptionData>();
@@ -44,9 +45,11 @@ public class AssignConsultation : MonoBehaviour {
         gameObject.SetActive(true);
         System.DateTime now = System.DateTime.Now;
 
-        // The label text must contain the "{0}" placeholder. It is replaced in place.
-        contactNameTextObject.text = contactNameTextObject.text.Replace("{0}", consultation.owner.GetFormattedName());
-        contactPhoneTextObject.text = contactPhoneTextObject.text.Replace("{0}", consultation.owner.phone);
+        // The label text must contain the "{0}" placeholder. Its first text is kept as the template.
+        contactNameTemplate = contactNameTemplate ?? contactNameTextObject.text;
+        contactPhoneTemplate = contactPhoneTemplate ?? contactPhoneTextObject.text;
+        contactNameTextObject.text = contactNameTemplate.Replace("{0}", consultation.owner.GetFormattedName());
+        contactPhoneTextObject.text = contactPhoneTemplate.Replace("{0}", consultation.owner.phone);
     }
 
     public void AssignConsult() {

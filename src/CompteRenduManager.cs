@@ -326,8 +326,9 @@ public class CompteRenduManager : MonoBehaviour
         foreach (SelectedEntry actions in this.CAT.entries)
         {
 			Debug.Log(actions.label);
-            // A label missing from videos throws KeyNotFoundException and stops the whole export.
-            ages = ages + actions.label.Trim().Replace("\r","")+"|" + this.videos[actions.label.Trim().Replace("\r","")];
+            // A label missing from videos (a care entry typed freely) gets an empty video.
+            this.videos.TryGetValue(actions.label.Trim().Replace("\r",""), out string video);
+            ages = ages + actions.label.Trim().Replace("\r","")+"|" + video;
             ages = ages + "\n";
         }
 

@@ -177,7 +177,7 @@ public class InterfaceManager : MonoBehaviour
 
         public void SeekReturn()
             {
-            ShowScreen(currentPanel.returnPanel.GetComponent<CustomPanel>(), true);
+            ShowScreen(currentPanel.returnPanel.GetComponent<CustomPanel>(), null, true);
             }
 
        /// <summary>

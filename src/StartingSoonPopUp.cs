@@ -6,6 +6,7 @@ using UnityEngine.UI;
 public class StartingSoonPopUp : MonoBehaviour
 {
    [SerializeField] private TMP_Text infosText;
+   private string infosTemplate;
 
    public void DisplayPopUp(Consultation consult)
    {
@@ -13,9 +14,9 @@ public class StartingSoonPopUp : MonoBehaviour
 
       if (infosText != null)
       {
-         // The placeholders are replaced inside the current text, so after the first display they
-         // are gone and later calls keep the first consultation's values.
-         infosText.text = infosText.text.Replace("{TYPE}", ConsultationType.GetLabelFromTypeString(consult.type)).Replace("{ANIMAL}", consult.animal.name);
+         // The label's first text is kept as the template, so each display fills its own values.
+         infosTemplate = infosTemplate ?? infosText.text;
+         infosText.text = infosTemplate.Replace("{TYPE}", ConsultationType.GetLabelFromTypeString(consult.type)).Replace("{ANIMAL}", consult.animal.name);
       }
    }
 }

@@ -234,7 +234,7 @@ public class CallTests
             Assert.DoesNotContain("(Suggestion) 48 heures", app.Screen);
             app.Do("hover Diète");
             Assert.Contains("(Suggestion) 48 heures", app.Screen);
-            app.Do("click 48 heures");
+            app.Do("click 48 heures", "type conduite Promenade", "key Return");
             Assert.Contains("-Smecta", app.Screen);
             Assert.Contains("1 sachet 3 fois par jour pendant 3 jours", app.Screen);
 
@@ -256,7 +256,7 @@ public class CallTests
             Assert.NotNull(k.FinishedAt);
             Assert.Equal(1.98m, k.Refund); // 13.19 € with tax, 11.21 € paid
             Assert.Equal("Vomissements", k.Report["reportReasons"]);
-            Assert.Equal("Diète : 48 heures|diete-48h.mp4", k.Report["reportTakeActions"]);
+            Assert.Equal("Diète : 48 heures|diete-48h.mp4\r\nPromenade|", k.Report["reportTakeActions"]);
             Assert.False(File.Exists(Data(id + "report.sav")));
             Assert.Contains("== Tableau de bord ==", app.Screen);
         }

@@ -342,6 +342,13 @@ public class ClinicTests
             app.Do("click Annuler le rendez-vous", "click Valider");
             Assert.DoesNotContain("Minou", app.Screen);
             Assert.All(app.Store.Consultations.Values, k => Assert.NotNull(k.CanceledAt));
+
+            // The next opening shows its own client, and a vet added meanwhile.
+            app.Api("POST", "consultations", Owner(app, "Lefevre", "0799887766", "Tom CAT"), "{\"type\":\"PREVNT\",\"animalId\":\"3\"}");
+            app.Do("click Vétérinaires", "click Ajouter un vétérinaire", "type firstname Nora", "type lastname Petit", "click Enregistrer", "click Rendez-vous", "wait 31");
+            screen = app.Do("click Planifier");
+            Assert.Contains("Client : Mme Lefevre Alice\n  Téléphone : 0799887766", screen);
+            Assert.Contains("of Jeanne Martin | Paul Roux | Nora Petit", screen);
         }
     }
 

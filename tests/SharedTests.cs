@@ -130,6 +130,10 @@ public class SharedTests
             screen = Seed.LogIn(app, "owner@test.fr");
             Assert.EndsWith("GalraVo\n", screen);
             Assert.DoesNotContain("(Retour)", screen);
+            // Back on the dashboard from another screen: no consultation has ended.
+            screen = app.Do("click Prendre rendez-vous", "click Retour");
+            Assert.StartsWith("== Accueil ==", screen);
+            Assert.DoesNotContain("Votre consultation est terminée", screen);
         }
     }
 
