@@ -55,16 +55,16 @@ public static class CallScene
         PictureEditor editor = Ui.Add<PictureEditor>("Annotation", panel, false);
         editor.roaster = roaster;
         editor.rawImage = Ui.Add<RawImage>("Image", editor.transform);
-        GameObject zone = Ui.Go("Zone", editor.transform);
-        zone.AddComponent<RawImage>();
-        editor.imageCropper = zone.AddComponent<PositionUpdater>();
-        RectTransform frame = (RectTransform)Ui.Go("Cadre", editor.transform).transform;
-        frame.sizeDelta = new Vector2(480, 640);
-        frame.pivot = new Vector2(0, 0);
-        editor.parent = frame;
-        editor.bottomLeft = Ui.Go("Coin bas gauche", frame).transform;
+        // The crop widget: the picture, 480x640 from its bottom-left corner, with the zone's corners as handles.
+        RectTransform zone = (RectTransform)Ui.Go("Zone", editor.transform).transform;
+        zone.sizeDelta = new Vector2(480, 640);
+        zone.pivot = new Vector2(0, 0);
+        zone.gameObject.AddComponent<RawImage>();
+        editor.imageCropper = zone.gameObject.AddComponent<PositionUpdater>();
+        editor.parent = zone;
+        editor.bottomLeft = Ui.Go("Coin bas gauche", zone).transform;
         editor.bottomLeft.localPosition = new Vector3(120, 160, 0);
-        editor.topRight = Ui.Go("Coin haut droit", frame).transform;
+        editor.topRight = Ui.Go("Coin haut droit", zone).transform;
         editor.topRight.localPosition = new Vector3(360, 480, 0);
         editor.inputField = Ui.Field(editor.transform, "annotation");
         Ui.Button(editor.transform, "Valider l'annotation", editor.Validate);

@@ -19,7 +19,8 @@ public class HostConsole
     readonly bool realTime;
     readonly Stopwatch clock = Stopwatch.StartNew();
     double lastTick;
-    GameObject hovered;
+    GameObject hovered, held;
+    PointerEventData press;
 
     public HostConsole(Transform root, bool realTime)
     {
@@ -58,40 +59,57 @@ public class HostConsole
         string rest = space < 0 ? "" : line.Substring(space + 1).Trim();
         string error = null;
         lastTick = clock.Elapsed.TotalSeconds;
-        switch (command)
+        // What a command sets going may throw: logged, as Unity does, and the app goes on.
+        try
         {
-            case "":
-            case "show":
-                return Screen();
-            case "type":
-            case "pick":
-                error = Enter(command, rest);
-                break;
-            case "click":
-                error = Pointer(rest, true);
-                break;
-            case "hover":
-                error = Pointer(rest, false);
-                break;
-            case "call":
-                error = Call(rest);
-                break;
-            case "key":
-                KeyCode key;
-                if (!Enum.TryParse(rest, true, out key)) error = "no key " + rest;
-                else Input.PressKey(key);
-                break;
-            case "link":
-                Application.RaiseDeepLink(rest);
-                break;
-            case "wait":
-                Settle(1f, float.Parse(rest, CultureInfo.InvariantCulture));
-                return Screen();
-            case "quit":
-                Application.Quit();
-                return "";
-            default:
-                return "unknown command: " + command;
+            switch (command)
+            {
+                case "":
+                case "show":
+                    return Screen();
+                case "type":
+                case "pick":
+                    error = Enter(command, rest);
+                    break;
+                case "click":
+                    error = Press(rest) ?? Release();
+                    break;
+                case "hold":
+                    error = Press(rest);
+                    break;
+                case "release":
+                    error = held == null ? "nothing held" : Release();
+                    break;
+                case "drag":
+                    error = Drag(rest);
+                    break;
+                case "hover":
+                    error = Hover(rest);
+                    break;
+                case "call":
+                    error = Call(rest);
+                    break;
+                case "key":
+                    KeyCode key;
+                    if (!Enum.TryParse(rest, true, out key)) error = "no key " + rest;
+                    else Input.PressKey(key);
+                    break;
+                case "link":
+                    Application.RaiseDeepLink(rest);
+                    break;
+                case "wait":
+                    Settle(1f, float.Parse(rest, CultureInfo.InvariantCulture));
+                    return Screen();
+                case "quit":
+                    Application.Quit();
+                    return "";
+                default:
+                    return "unknown command: " + command;
+            }
+        }
+        catch (Exception e)
+        {
+            UnityEngine.Debug.LogException(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e);
         }
         if (error != null) return error;
         Settle();
@@ -119,7 +137,8 @@ public class HostConsole
 
     static bool Clickable(GameObject go)
     {
-        return go.GetComponent<IPointerClickHandler>() != null || go.GetComponent<IPointerDownHandler>() != null;
+        // A canvas taking drags shows as its picture.
+        return (go.GetComponent<IPointerClickHandler>() != null || go.GetComponent<IPointerDownHandler>() != null) && go.GetComponent<IDragHandler>() == null;
     }
 
     static string Label(GameObject go)
@@ -162,24 +181,59 @@ public class HostConsole
         return null;
     }
 
-    string Pointer(string name, bool click)
+    string Hover(string name)
     {
         GameObject go = Find(name);
         if (go == null) return "no " + name + " on screen";
         PointerEventData data = new PointerEventData(EventSystem.current) { pointerCurrentRaycast = new RaycastResult { gameObject = go } };
-        if (!click)
-        {
-            if (hovered != null) foreach (IPointerExitHandler h in hovered.GetComponents<IPointerExitHandler>()) h.OnPointerExit(data);
-            hovered = go;
-            foreach (IPointerEnterHandler h in go.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(data);
-            return null;
-        }
-        IPointerClickHandler[] handlers = go.GetComponents<IPointerClickHandler>();
-        if (handlers.Length == 0 && go.GetComponent<IPointerDownHandler>() == null) return name + " is not clickable";
-        foreach (IPointerDownHandler h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
-        foreach (IPointerUpHandler h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
-        foreach (IPointerClickHandler h in handlers) h.OnPointerClick(data);
+        if (hovered != null) foreach (IPointerExitHandler h in hovered.GetComponents<IPointerExitHandler>()) h.OnPointerExit(data);
+        hovered = go;
+        foreach (IPointerEnterHandler h in go.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(data);
         return null;
+    }
+
+    // The pointer goes down on an object (at the given point of its own coordinates) and stays down until Release.
+    string Press(string name, Vector3 at = default(Vector3))
+    {
+        GameObject go = Find(name);
+        if (go == null) return "no " + name + " on screen";
+        if (!Clickable(go) && go.GetComponent<IDragHandler>() == null) return name + " is not clickable";
+        if (held != null) Release();
+        held = go;
+        press = new PointerEventData(EventSystem.current) { pointerCurrentRaycast = new RaycastResult { gameObject = go }, position = go.transform.TransformPoint(at) };
+        foreach (IPointerDownHandler h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(press);
+        return null;
+    }
+
+    // Up on the held object, and a click when it was pressed without a drag.
+    string Release(bool click = true)
+    {
+        GameObject go = held;
+        held = null;
+        foreach (IPointerUpHandler h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(press);
+        if (click) foreach (IPointerClickHandler h in go.GetComponents<IPointerClickHandler>()) h.OnPointerClick(press);
+        return null;
+    }
+
+    // "drag <object> x1 y1 x2 y2": down at the first point, drag events along the line, up at the second.
+    string Drag(string rest)
+    {
+        string[] words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        float[] xy = new float[4];
+        if (words.Length < 5 || !words.Skip(words.Length - 4).Select((w, i) => float.TryParse(w, NumberStyles.Float, CultureInfo.InvariantCulture, out xy[i])).All(ok => ok))
+            return "drag <object> x1 y1 x2 y2";
+        Vector3 from = new Vector3(xy[0], xy[1]), to = new Vector3(xy[2], xy[3]);
+        string error = Press(string.Join(" ", words.Take(words.Length - 4)), from);
+        if (error != null) return error;
+        GameObject go = held;
+        for (int step = 1; step <= 10; step++)
+        {
+            Vector2 position = go.transform.TransformPoint(from + (to - from) * (step / 10f));
+            press.delta = position - press.position;
+            press.position = position;
+            foreach (IDragHandler h in go.GetComponents<IDragHandler>()) h.OnDrag(press);
+        }
+        return Release(false);
     }
 
     string Call(string rest)
@@ -243,6 +297,7 @@ public class HostConsole
         else if (text != null && text.enabled && text.color.a > 0.01f && Plain(text.text) != "") line = Plain(text.text);
         else if (legacy != null && Plain(legacy.text) != "") line = Plain(legacy.text);
         else leaf = false;
+        if (line != null && EventSystem.current != null && go == EventSystem.current.currentSelectedGameObject) line += " [selected]";
         if (line != null) screen.Append(' ', depth * 2).AppendLine(line.Replace("\n", "\n" + new string(' ', depth * 2 + 2)));
         if (leaf) return;
         foreach (Transform child in t)

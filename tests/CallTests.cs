@@ -184,11 +184,15 @@ public class CallTests
                 Until(app, s => owner.Heard("msg showPicture|0") && owner.Heard("msg stopPicture|") && !s.Contains("Photo partagée"));
                 app.Do("click Raccrocher");
             }
-            app.Do("click Photo", "click Ajouter au compte-rendu", "type annotation Plaie au coussinet", "click Valider l'annotation");
+            // The zone's corners dragged over the 480x640 picture: bottom-left to (60, 100), top-right to (300, 400).
+            app.Do("click Photo", "click Ajouter au compte-rendu", "drag Zone 120 160 60 100", "drag Zone 360 480 300 400",
+                "type annotation Plaie au coussinet", "click Valider l'annotation");
             Assert.Contains("(Photo) ✓ au compte-rendu", app.Screen);
             Assert.Contains("Retirer du compte-rendu", app.Screen);
             app.Do("click Terminer la consultation");
-            Assert.Equal(new[] { "Plaie au coussinet" }, app.Store.Consultations[id].ShotNotes);
+            ApiServer.Store.Shot shot = app.Store.Consultations[id].Shots.Single();
+            Assert.Equal("Plaie au coussinet", shot.Note);
+            Assert.Equal(new[] { 60, 240, 300, 540 }, shot.Zone);
             Assert.False(File.Exists(Data(id + "-0.png")));
         }
     }

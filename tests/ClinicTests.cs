@@ -229,13 +229,15 @@ public class ClinicTests
             Assert.Contains("No image in the gallery.", app.Do("click Choisir une photo"));
             File.WriteAllBytes(Path.Combine(gallery, "photo.png"), new UnityEngine.Texture2D(40, 30).EncodeToPNG());
             Assert.Contains("{photo: picture 40x30}", app.Do("click Annuler", "click Choisir une photo"));
-            Assert.Contains("(Valider la signature)", app.Do("click Signer"));
+            Assert.Contains("(Valider la signature)", app.Do("click Signer", "drag Dessin -40 0 40 10"));
             Assert.Contains("{signature: picture 100x100}", app.Do("click Valider la signature"));
             Assert.DoesNotContain("Ajouter un premier vétérinaire", app.Do("click Enregistrer"));
             Store.Vet vet = app.Store.Vets.Values.Single();
             Assert.Equal("12345", vet.Fields["councilNumber"]);
             Assert.NotEmpty(vet.Fields["photo"]);
-            Assert.NotEmpty(vet.Fields["signature"]);
+            UnityEngine.Texture2D drawn = new UnityEngine.Texture2D(1, 1);
+            Assert.True(drawn.LoadImage(Convert.FromBase64String(vet.Fields["signature"])));
+            Assert.Contains(drawn.GetPixels32(), p => p.r == 0);
 
             Assert.Contains("Dr. Jeanne Martin\n  {Photo: picture 256x256}", app.Do("click Vétérinaires"));
             string screen = app.Do("click Modifier");

@@ -15,7 +15,7 @@ namespace ApiServer
         static readonly Dictionary<string, string> TypeLabels = new Dictionary<string, string>
             { ["CONSLT"] = "Consultation", ["POSTOP"] = "Suivi", ["PREVNT"] = "Conseil", ["URGNCY"] = "Urgence" };
 
-        public static byte[] Report(Store.Consultation k, Dictionary<string, string> report, List<string> shotNotes)
+        public static byte[] Report(Store.Consultation k, Dictionary<string, string> report, List<Store.Shot> shots)
         {
             // Each "Conduite à tenir" line is "label|video": the label is what the owner reads.
             string actions = string.Join("\n", report["reportTakeActions"].Split('\n').Select(l => l.Split('|')[0].Trim()));
@@ -23,14 +23,16 @@ namespace ApiServer
             {
                 ("Motifs", report["reportReasons"]), ("Examen clinique", report["reportExamination"]),
                 ("Hypothèses diagnostiques", report["reportHypotheses"]), ("Conduite à tenir", actions),
-                ("Recommandations", report["reportRecommandations"]), ("Photos de l'examen", string.Join("\n", shotNotes))
-            });
+                ("Recommandations", report["reportRecommandations"]), ("Photos de l'examen", "")
+            }, shots.Select(shot => (shot.Picture, shot.Zone, shot.Note)));
         }
 
         public static byte[] Prescription(Store.Consultation k, string recommendations)
         {
             string vet = k.Vet == null ? "" : $"Dr. {k.Vet.Fields.GetValueOrDefault("firstname")} {k.Vet.Fields.GetValueOrDefault("lastname")}";
-            return Make("Ordonnance", k, new List<(string, string)> { ("Prescription", recommendations), ("Signature", vet) });
+            byte[] signature = FromBase64(k.Vet?.Fields.GetValueOrDefault("signature"));
+            return Make("Ordonnance", k, new List<(string, string)> { ("Prescription", recommendations), ("Signature", vet) },
+                new[] { (signature, (int[])null, "") });
         }
 
         public static byte[] Invoice(Store.Consultation k)
@@ -45,8 +47,16 @@ namespace ApiServer
 
         static string Euros(decimal amount) => amount.ToString("0.00", French) + " €";
 
-        static byte[] Make(string title, Store.Consultation k, List<(string, string)> sections)
+        public static byte[] FromBase64(string text)
         {
+            try { return Convert.FromBase64String(text ?? ""); }
+            catch (FormatException) { return Array.Empty<byte>(); }
+        }
+
+        // The pictures go under the last section, each with its zone framed in red and its note under it.
+        static byte[] Make(string title, Store.Consultation k, List<(string, string)> sections, IEnumerable<(byte[], int[], string)> pictures = null)
+        {
+            pictures = (pictures ?? Enumerable.Empty<(byte[], int[], string)>()).Where(p => p.Item1.Length > 0 || !string.IsNullOrWhiteSpace(p.Item3)).ToList();
             Store.Owner o = k.Owner;
             Store.Animal a = k.Animal;
             string vet = k.Vet == null ? "" : $"Dr. {k.Vet.Fields.GetValueOrDefault("firstname")} {k.Vet.Fields.GetValueOrDefault("lastname")} "
@@ -59,19 +69,43 @@ namespace ApiServer
 
             using MemoryStream stream = new MemoryStream();
             Document doc = new Document(PageSize.A4, 50, 50, 50, 50);
-            PdfWriter.GetInstance(doc, stream);
+            PdfWriter writer = PdfWriter.GetInstance(doc, stream);
             doc.Open();
             Font text = new Font(BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1252, BaseFont.NOT_EMBEDDED), 11);
             BaseFont bold = BaseFont.CreateFont(BaseFont.HELVETICA_BOLD, BaseFont.CP1252, BaseFont.NOT_EMBEDDED);
             doc.Add(new Paragraph(title, new Font(bold, 18)) { SpacingAfter = 12 });
             foreach ((string heading, string body) in sections)
             {
-                if (string.IsNullOrWhiteSpace(body)) continue;
+                if (string.IsNullOrWhiteSpace(body) && (heading != sections[^1].Item1 || !pictures.Any())) continue;
                 doc.Add(new Paragraph(heading, new Font(bold, 12)) { SpacingBefore = 8 });
                 doc.Add(new Paragraph(body.Replace("\r", "").Trim(), text));
             }
+            foreach ((byte[] png, int[] zone, string note) in pictures)
+            {
+                if (png.Length > 0) doc.Add(Picture(writer, png, zone));
+                if (!string.IsNullOrWhiteSpace(note)) doc.Add(new Paragraph(note.Replace("\r", "").Trim(), text));
+            }
             doc.Close();
             return stream.ToArray();
+        }
+
+        static Image Picture(PdfWriter writer, byte[] png, int[] zone)
+        {
+            Image picture = Image.GetInstance(png);
+            picture.ScaleToFit(240, 240);
+            picture.SetAbsolutePosition(0, 0);
+            PdfTemplate frame = writer.DirectContent.CreateTemplate(picture.ScaledWidth, picture.ScaledHeight);
+            frame.AddImage(picture);
+            if (zone != null)
+            {
+                // Zone rows count from the top; the page's y goes up.
+                float scale = picture.ScaledWidth / picture.Width;
+                frame.SetRgbColorStroke(220, 0, 0);
+                frame.SetLineWidth(1.5f);
+                frame.Rectangle(zone[0] * scale, (picture.Height - zone[3]) * scale, (zone[2] - zone[0]) * scale, (zone[3] - zone[1]) * scale);
+                frame.Stroke();
+            }
+            return Image.GetInstance(frame);
         }
     }
 }

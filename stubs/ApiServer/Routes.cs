@@ -336,17 +336,17 @@ namespace ApiServer
                 int discount = 0;
                 if (c.Has("discount") && (!int.TryParse(c.Str("discount"), out discount) || discount < 0)) throw Invalid("Invalid discount");
                 k.Report = Report(c);
-                k.ShotNotes = ShotNotes(c);
+                k.Shots = Shots(c);
                 k.Refund = Math.Min(discount / 100m, Store.WithTax(k.Price));
                 k.HungUpAt ??= DateTimeOffset.Now;
                 k.FinishedAt = DateTimeOffset.Now;
                 return Store.ConsultationJson(k);
             });
-            Route("POST", "live/reportPreview/{id:int}", true, c => Pdf.Report(OfClinic(c), Report(c), ShotNotes(c)));
+            Route("POST", "live/reportPreview/{id:int}", true, c => Pdf.Report(OfClinic(c), Report(c), Shots(c)));
             Route("POST", "live/prescriptionPreview/{id:int}", true, c => Pdf.Prescription(OfClinic(c), c.Str("reportRecommandations")));
 
             // Documents of a finished consultation
-            Route("GET", "reports/{id:int}", true, c => { Store.Consultation k = Finished(c, "Report"); return Pdf.Report(k, k.Report, k.ShotNotes); });
+            Route("GET", "reports/{id:int}", true, c => { Store.Consultation k = Finished(c, "Report"); return Pdf.Report(k, k.Report, k.Shots); });
             Route("GET", "prescriptions/{id:int}", true, c => { Store.Consultation k = Finished(c, "Prescription"); return Pdf.Prescription(k, k.Report["reportRecommandations"]); });
             Route("GET", "invoices/{id:int}", true, c => Pdf.Invoice(Finished(c, "Invoice")));
 
@@ -493,18 +493,20 @@ namespace ApiServer
         }
 
         static Dictionary<string, string> Report(Call c) => Store.ReportKeys.ToDictionary(k => k, k => c.Str(k) ?? "");
-        static List<string> ShotNotes(Call c)
+        static List<Store.Shot> Shots(Call c)
         {
-            List<string> notes = new List<string>();
-            if (c.Data.TryGetValue("examShots", out JsonElement shots) && shots.ValueKind == JsonValueKind.Array)
+            List<Store.Shot> shots = new List<Store.Shot>();
+            if (c.Data.TryGetValue("examShots", out JsonElement array) && array.ValueKind == JsonValueKind.Array)
             {
-                foreach (JsonElement shot in shots.EnumerateArray())
+                foreach (JsonElement shot in array.EnumerateArray())
                 {
-                    if (shot.ValueKind == JsonValueKind.Object && shot.TryGetProperty("annotation", out JsonElement a) && a.ValueKind == JsonValueKind.String && a.GetString() != "")
-                        notes.Add(a.GetString());
+                    if (shot.ValueKind != JsonValueKind.Object) continue;
+                    string Field(string name) => shot.TryGetProperty(name, out JsonElement v) && v.ValueKind == JsonValueKind.String ? v.GetString() : "";
+                    int[] zone = new[] { "zoneX1", "zoneY1", "zoneX2", "zoneY2" }.Select(n => int.TryParse(Field(n), out int v) ? v : 0).ToArray();
+                    shots.Add(new Store.Shot(Field("annotation"), Pdf.FromBase64(Field("data")), zone));
                 }
             }
-            return notes;
+            return shots;
         }
     }
 }

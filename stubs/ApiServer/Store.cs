@@ -36,8 +36,11 @@ namespace ApiServer
             public Animal Animal; public Owner Owner; public Clinic Clinic; public Vet Vet;
             public DateTimeOffset? ScheduledAt, StartedAt, HungUpAt, FinishedAt, CanceledAt, RefusedAt, PaidAt;
             public Dictionary<string, string> Report; // the report fields sent at finish
-            public List<string> ShotNotes;
+            public List<Shot> Shots;
         }
+
+        // A picture of the exam as the report sends it: the note, the PNG and the zone (left, top, right, bottom in pixels, top at row 0).
+        public record Shot(string Note, byte[] Picture, int[] Zone);
 
         public static readonly string[] ClinicKeys = { "name", "phone", "bankName", "bankAccountName", "bankAccountIBAN", "bankAccountBIC",
             "address_1", "address_2", "zipCode", "city", "timezone", "logo", "registrationNumber", "howYouFoundUs" };

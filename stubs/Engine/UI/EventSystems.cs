@@ -46,6 +46,8 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public RaycastResult pointerCurrentRaycast;
+        public Vector2 position;
+        public Vector2 delta;
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }
@@ -53,6 +55,7 @@ namespace UnityEngine.EventSystems
     public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IDragHandler { void OnDrag(PointerEventData eventData); }
     public interface IPointerEnterHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler { void OnPointerExit(PointerEventData eventData); }
     public interface ISelectHandler { void OnSelect(BaseEventData eventData); }
