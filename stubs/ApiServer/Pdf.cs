@@ -92,7 +92,7 @@ namespace ApiServer
         static Image Picture(PdfWriter writer, byte[] png, int[] zone)
         {
             Image picture = Image.GetInstance(png);
-            picture.ScaleToFit(240, 240);
+            picture.ScaleToFit(Math.Min(240, picture.Width), Math.Min(240, picture.Height));
             picture.SetAbsolutePosition(0, 0);
             PdfTemplate frame = writer.DirectContent.CreateTemplate(picture.ScaledWidth, picture.ScaledHeight);
             frame.AddImage(picture);
