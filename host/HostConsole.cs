@@ -228,9 +228,7 @@ public class HostConsole
         GameObject go = held;
         for (int step = 1; step <= 10; step++)
         {
-            Vector2 position = go.transform.TransformPoint(from + (to - from) * (step / 10f));
-            press.delta = position - press.position;
-            press.position = position;
+            press.position = go.transform.TransformPoint(from + (to - from) * (step / 10f));
             foreach (IDragHandler h in go.GetComponents<IDragHandler>()) h.OnDrag(press);
         }
         return Release(false);

@@ -47,7 +47,6 @@ namespace UnityEngine.EventSystems
     {
         public RaycastResult pointerCurrentRaycast;
         public Vector2 position;
-        public Vector2 delta;
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }
