@@ -181,14 +181,15 @@ public class HostConsole
         return null;
     }
 
+    // With no name the pointer moves onto empty space.
     string Hover(string name)
     {
-        GameObject go = Find(name);
-        if (go == null) return "no " + name + " on screen";
+        GameObject go = name.Length == 0 ? null : Find(name);
+        if (go == null && name.Length > 0) return "no " + name + " on screen";
         PointerEventData data = new PointerEventData(EventSystem.current) { pointerCurrentRaycast = new RaycastResult { gameObject = go } };
         if (hovered != null) foreach (IPointerExitHandler h in hovered.GetComponents<IPointerExitHandler>()) h.OnPointerExit(data);
         hovered = go;
-        foreach (IPointerEnterHandler h in go.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(data);
+        if (go != null) foreach (IPointerEnterHandler h in go.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(data);
         return null;
     }
 

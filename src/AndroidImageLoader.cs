@@ -41,6 +41,7 @@ public class AndroidImageLoader : MonoBehaviour
         {
             Debug.Log("ERROR");
             NativeUI.Alert("Load Image", "Error: " + error);
+            InterfaceManager.Instance.ShowLoadingScreen(false);
             return;
         }
         UpdateDisplayImage(image);

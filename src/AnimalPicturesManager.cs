@@ -117,6 +117,11 @@ public class AnimalPicturesManager : MonoBehaviour {
                         // never reads it.
                         System.IO.File.WriteAllBytes(filePath, tex.EncodeToPNG());
                     }
+                    else
+                    {
+                        // No picture: the pending marker is dropped so a later request loads again.
+                        PicturesDictionary.Remove(id);
+                    }
                     // Every queued caller gets the same texture, null included, and then the queue
                     // is emptied.
                     CallbackLoadedDict[id]?.Invoke(tex);

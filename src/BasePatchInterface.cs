@@ -69,7 +69,7 @@ public abstract class BasePatchInterface : BaseRequestInterface{
             {
                 val = buttonGroupKeys[kv.Key].GetValue();
             }
-            else if (imageKeys.ContainsKey(kv.Key) && imageKeys[kv.Key] != null && imageKeys[kv.Key].image.mainTexture != null)
+            else if (imageKeys.ContainsKey(kv.Key) && imageKeys[kv.Key] != null && imageKeys[kv.Key].image.sprite != null)
             {
                 val = JSONUtilities.GetPictureAsJson(imageKeys[kv.Key].GetResizedTexture());
             } else

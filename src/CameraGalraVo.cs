@@ -63,6 +63,7 @@ public class CameraGalraVo : MonoBehaviour
     public WebCamTexture RequestNewResolution(int width, int height)
     {
         webCamTexture.Stop();
+        Destroy(webCamTexture);
         webCamTexture = new WebCamTexture(width, height, 30);
         webCamTexture.deviceName = devices[currentDevice].name;
         webCamTexture.Play();

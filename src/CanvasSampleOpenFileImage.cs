@@ -39,5 +39,6 @@ public class CanvasSampleOpenFileImage : MonoBehaviour, IPointerDownHandler
 		// The texture is read only after the load has finished.
 		yield return loader;
 		output.texture = loader.texture;
+		loader.Dispose();
 	}
 }

@@ -74,10 +74,10 @@ public class CategoryEntry : AutoCompleteEntry
 	public override void OnPointerExit(PointerEventData eventData)
 	{
 		base.OnPointerExit(eventData);
-		Debug.Log(eventData.pointerCurrentRaycast.gameObject.name);
-		// Leaving onto the scrollbar keeps the list open so it can be scrolled; a null raycast
-		// target throws here.
-		if ((eventData.pointerCurrentRaycast.gameObject.name != "Handle") && (eventData.pointerCurrentRaycast.gameObject.name != "Scrollbar Vertical"))
+		Debug.Log(eventData.pointerCurrentRaycast.gameObject?.name);
+		// Leaving onto the scrollbar keeps the list open so it can be scrolled; leaving onto
+		// nothing closes it.
+		if ((eventData.pointerCurrentRaycast.gameObject?.name != "Handle") && (eventData.pointerCurrentRaycast.gameObject?.name != "Scrollbar Vertical"))
 		{
 			DisableViewport();
 		}

@@ -22,7 +22,7 @@ public class ClientsManager : SerializedMonoBehaviour
     }
     /// <summary>
     /// Builds a query such as "?name=Rex&amp;phone=06" from the non-empty fields, then drops the
-    /// trailing "&amp;"; with no filled fields the filter is empty. Values are not URL-encoded.
+    /// trailing "&amp;"; with no filled fields the filter is empty. Values are URL-encoded.
     /// </summary>
     public void Filter()
     {
@@ -31,7 +31,7 @@ public class ClientsManager : SerializedMonoBehaviour
         {
             if (!string.IsNullOrEmpty(item.Value.text))
             {
-                joinString += item.Key + "=" + item.Value.text + "&";
+                joinString += item.Key + "=" + System.Uri.EscapeDataString(item.Value.text) + "&";
             }
         }
 

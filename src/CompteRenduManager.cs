@@ -97,6 +97,9 @@ public class CompteRenduManager : MonoBehaviour
     [ContextMenu("Save documents")]
     public void SaveDocuments()
     {
+        // Re-arms itself first, saving every 10 seconds until OnDestroy cancels it, even when a save
+        // fails.
+        this.Invoke("SaveDocuments", 10f);
         // Drafts leave out picture data so the file stays small; only annotation and zones are
         // saved.
         savedReport = GetConsultationJSON(false);
@@ -113,8 +116,6 @@ public class CompteRenduManager : MonoBehaviour
         savedPrescription.AddField("medicines", temp);
         File.WriteAllText(GetPath(true), savedReport.ToString(true));
         File.WriteAllText(GetPath(false), savedPrescription.ToString(true));
-        // Re-arms itself, saving every 10 seconds until OnDestroy cancels it.
-        this.Invoke("SaveDocuments", 10f);
     }
 
     private void OnDestroy()

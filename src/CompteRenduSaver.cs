@@ -18,7 +18,6 @@ public class CompteRenduSaver : MonoBehaviour
 
     public bool loadOnAwake = false;
     // Start is called before the first frame update
-    [ContextMenu("Save")]
     void Start()
     {
         if (loadOnAwake)
@@ -27,6 +26,7 @@ public class CompteRenduSaver : MonoBehaviour
         }
     }
 
+    [ContextMenu("Save")]
     public void Save()
     {
         compteRendu = new CompteRendu();

@@ -74,9 +74,8 @@ public class ConsultationLister : MonoBehaviour
             }
         }
 
-        // Destroyed children are still counted until the end of the frame, so after a refresh this
-        // count includes the old cards plus the new ones.
-        noRDVText.SetActive(transform.childCount == 0);
+        // Counts the new list: destroyed children are still counted until the end of the frame.
+        noRDVText.SetActive(consultations.Count == 0);
 
         nextConsult.gameObject.SetActive(nextConsultation != null);
         startConsultButton.interactable = nextConsultation != null;

@@ -120,6 +120,7 @@ public class ConsultationsManager : MonoBehaviour
             }, delegate (RequestError y) 
             {
                 Debug.Log(y.err.Message);
+                InterfaceManager.Instance.ShowError(y);
             }
         );
     }

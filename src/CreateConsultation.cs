@@ -23,6 +23,7 @@ public class CreateConsultation : MonoBehaviour
 
     public TMP_Text contactNameTextObject;
     public TMP_Text contactPhoneTextObject;
+    private string contactNameTemplate, contactPhoneTemplate;
 
     ConsultIcon currentlySelected;
     Owner curOwner;
@@ -60,10 +61,11 @@ public class CreateConsultation : MonoBehaviour
     {
         curOwner = owner;
         this.gameObject.SetActive(true);
-        // Replaces the "{0}" placeholder in place, so after the first call the text holds the name
-        // and later calls change nothing.
-        contactNameTextObject.text = contactNameTextObject.text.Replace("{0}", owner.GetFormattedName(false));
-        contactPhoneTextObject.text = contactPhoneTextObject.text.Replace("{0}", owner.phone);
+        // Replaces the "{0}" placeholder of the label's first text, kept as the template.
+        contactNameTemplate = contactNameTemplate ?? contactNameTextObject.text;
+        contactPhoneTemplate = contactPhoneTemplate ?? contactPhoneTextObject.text;
+        contactNameTextObject.text = contactNameTemplate.Replace("{0}", owner.GetFormattedName(false));
+        contactPhoneTextObject.text = contactPhoneTemplate.Replace("{0}", owner.phone);
     }
     public void CreateConsult()
     {

@@ -74,11 +74,11 @@ public class EditTarifs : SerializedMonoBehaviour
                 price = (Mathf.Round(price / 1.2f * 100f)) / 100;
 
                 request.AddField(keyString, price.ToString("G", CultureInfo.InvariantCulture));
-                // Email and timezone are re-added alongside every price that is set.
-                request.AddField("email", ClinicManager.Instance.GetUserField("email"));
-                request.AddField("timezone", ClinicManager.Instance.GetClinicField("timezone"));
             }
         }
+        // Email and timezone go once with the prices.
+        request.AddField("email", ClinicManager.Instance.GetUserField("email"));
+        request.AddField("timezone", ClinicManager.Instance.GetClinicField("timezone"));
 
         passwordConfirm.RequestConfirmation(y =>
         {

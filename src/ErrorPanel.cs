@@ -29,6 +29,8 @@ public class ErrorPanel : SerializedMonoBehaviour
         {
             // Splits on the first comma only, so messages may contain commas.
             csvvalues[i] = csvlines[i].Split(new char[] { ',' }, 2);
+            // A line without a comma, such as a blank one, holds no entry.
+            if (csvvalues[i].Length < 2) continue;
 
             Debug.Log(csvvalues[i].Length);
             // Lines whose key starts with "4" are error codes belonging to the most recent route
@@ -104,24 +106,21 @@ public class ErrorPanel : SerializedMonoBehaviour
             }
         }
 
-        // With an empty response body the panel is shown but its texts are left unchanged.
-        if (!string.IsNullOrEmpty(err.err.Response))
+        // With an empty response body the panel shows the title and the status code alone.
+        foreach (TMP_Text tt in errorTitlesTextObjects)
         {
-            foreach (TMP_Text tt in errorTitlesTextObjects)
-            {
-                tt.text = errorTitle;
-            }
-            errorCodeTextObject.text = errorCode;
-            
-            if (string.IsNullOrEmpty(msg))
-            {
-                errorMessageTextObject.gameObject.SetActive(false);
-            }
-            else
-            {
-                errorMessageTextObject.gameObject.SetActive(true);
-                errorMessageTextObject.text = msg;
-            }
+            tt.text = errorTitle;
+        }
+        errorCodeTextObject.text = errorCode;
+        
+        if (string.IsNullOrEmpty(msg))
+        {
+            errorMessageTextObject.gameObject.SetActive(false);
+        }
+        else
+        {
+            errorMessageTextObject.gameObject.SetActive(true);
+            errorMessageTextObject.text = msg;
         }
     }
 }

@@ -41,6 +41,9 @@ public class FadingObject : MonoBehaviour
 			if (shouldActivate)
 				g.gameObject.SetActive(true);
 
+			// A fade still running is stopped, so its completion cannot undo this one.
+			g.DOKill();
+
 			g.DOFade(shouldActivate ? 1f : 0f, overrideDuration != -1f ? overrideDuration : duration)
 				.onComplete += delegate
 				{

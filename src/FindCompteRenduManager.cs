@@ -39,10 +39,11 @@ public class FindCompteRenduManager : MonoBehaviour
         }
 
         var ts = cm.hangUpCallTime - cm.startCallTime;
-        durationTextObject.text = string.Format("{0}min {1}sec", ts.Minutes, ts.Seconds);
+        durationTextObject.text = string.Format("{0}min {1}sec", (int)ts.TotalMinutes, ts.Seconds);
 
         field.text = "0";
-        SetDiscountValue(0);
+        if (consultation != null)
+            SetDiscountValue(0);
     }
 
 

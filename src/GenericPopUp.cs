@@ -37,11 +37,11 @@ public class GenericPopUp : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Closing runs the cancel callback before the valid one.
+	/// Closes without the cancel callback, then runs the valid one.
 	/// </summary>
 	public void ValidModal()
 	{
-		CloseModal();
+		gameObject.SetActive(false);
 		validCallback?.Invoke();
 	}
 }

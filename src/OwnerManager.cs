@@ -275,7 +275,7 @@ public class OwnerManager : MonoBehaviour
 				priceString = "0.00";
 				break;
 			}
-		return float.Parse(priceString);
+		return float.Parse(priceString.Replace("\"", ""));
 		}
 
 	void Awake()
@@ -323,7 +323,11 @@ public class OwnerManager : MonoBehaviour
 								JSONUtilities.FailedOptionalField(str);
 								successCallback?.Invoke();
 								});
-					}, JSONUtilities.FailedGetField);
+					}, delegate(string str)
+						{
+						JSONUtilities.FailedOptionalField(str);
+						successCallback?.Invoke();
+						});
 			}, JSONUtilities.FailedGetField);
 		}
 

@@ -37,7 +37,9 @@ public class PDFGeneration : MonoBehaviour
         {
 
         //We take the created Bitmap, encode it as a PNG:
-        byte[] bytes = toTexture2D(rt).EncodeToPNG();
+        Texture2D tex = toTexture2D(rt);
+        byte[] bytes = tex.EncodeToPNG();
+        Destroy(tex);
 
         //and write it into a File:
         File.WriteAllBytes(Application.persistentDataPath + "/SavedScreen.png", bytes);

@@ -40,7 +40,7 @@ public class PicturesRoaster : MonoBehaviour
         previewImage.color = Color.clear;
         bgPreviewImage.color = bgPreview;
         button.interactable = false;
-        displayOnScreenText.text = "Ajouter au compte-rendu";
+        displayOnScreenText.text = v ? "Ajouter au compte-rendu" : "Afficher sur l'écran client";
         image.color = blueQuariTia;
     }
     /// <summary>

@@ -36,13 +36,13 @@ public class ProcessDeepLinkMngr : MonoBehaviour
 	private void onDeepLinkActivated(string url)
     {
 		Debug.Log("url : " +url);
-		// Only a URL whose part before '?' equals "consult" exactly, with one '?', sets consultID.
-		// A non-numeric id makes int.Parse throw.
+		// Only a URL whose part before '?', after its scheme, equals "consult" exactly, with one '?',
+		// sets consultID. A non-numeric id is ignored.
 		var splitted = url.Split("?"[0]);
-		if(splitted.Length == 2 && splitted[0] == "consult")
+		if(splitted.Length == 2 && splitted[0].Substring(splitted[0].LastIndexOf('/') + 1) == "consult" && int.TryParse(splitted[1], out int id))
 		{
 			Debug.Log(splitted[1]);
-			consultID = int.Parse(splitted[1]);
+			consultID = id;
 		}
 	}
 }

@@ -25,6 +25,7 @@ public class RadioButtonGroup : MonoBehaviour
         for (int i = 0; i < Buttons.Length; i++)
         {
             Buttons[i].Activate(i == defaultValue);
+            if (i == defaultValue) currentValue = values[i];
         }
     }
 

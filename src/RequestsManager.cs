@@ -135,10 +135,10 @@ public static class RequestsManager
                 ProceedQueue();
             }).Catch(err =>
             {
-                Debug.Log(((RequestException)err).StatusCode);
+                Debug.Log((err as RequestException)?.StatusCode);
                 // The token is also picked up from error responses.
                 Dictionary<string, string> headers = requestHelper.Request.GetResponseHeaders();
-                if (headers.ContainsKey("Authorization"))
+                if (headers != null && headers.ContainsKey("Authorization"))
                 {
                     AuthToken = headers["Authorization"];
                 }
@@ -152,11 +152,12 @@ public static class RequestsManager
 
                 RequestError error = new RequestError();
 
-                error.err = err as RequestException;
+                // An exception thrown by the success callback arrives here too, as an answer-less error.
+                error.err = err as RequestException ?? new RequestException(err.Message);
                 error.helper = requestHelper;
                 errorCallback?.Invoke(error);
-                Debug.Log(((RequestException)err).Message);
-                Debug.Log(((RequestException)err).Response);
+                Debug.Log(error.err.Message);
+                Debug.Log(error.err.Response);
                 ProceedQueue();
             });
     }

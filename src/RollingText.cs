@@ -10,8 +10,8 @@ public class RollingText : MonoBehaviour
     
     private int nbPoints = 0;
 
-    // Start is called before the first frame update
-    void Start()
+    // Ticks again each time the object is enabled.
+    void OnEnable()
     {
         // The first tick comes after one second, by which time text has been fetched below.
         InvokeRepeating(nameof(Next),1,1);

@@ -55,11 +55,11 @@ public class SlidesManager : MonoBehaviour
 
     private void OnDisable()
     {
-        // Only Start schedules the repeat, so re-enabling the object does not resume auto-advance.
+        // OnEnable schedules the repeat again, so re-enabling the object resumes auto-advance.
         CancelInvoke("NextSlide");
     }
 
-    void Start()
+    void OnEnable()
     {
         dots = slideDotsIndicator.GetComponentsInChildren<Image>();
 

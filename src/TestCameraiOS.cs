@@ -30,4 +30,13 @@ public class TestCameraiOS : MonoBehaviour
         webCamera.Play();
         image.texture = webCamera;
     }
+
+    void OnDestroy()
+    {
+        if (webCamera != null)
+        {
+            webCamera.Stop();
+            Destroy(webCamera);
+        }
+    }
 }

@@ -12,8 +12,8 @@ public static class Texture2DExtensions
     }
 
     /// <summary>
-    /// Rotates in place without changing width or height. HalfCircle just reverses the pixel order;
-    /// Right is the Left order reversed.
+    /// Rotates in place; Left and Right swap width and height. HalfCircle just reverses the pixel
+    /// order; Right is the Left order reversed.
     /// </summary>
     public static void Rotate(this Texture2D texture, Rotation rotation)
     {
@@ -25,7 +25,10 @@ public static class Texture2DExtensions
         if (rotation == Rotation.Right)
             rotatedPixels = rotatedPixels.Reverse();
 
-        texture.SetPixels32(rotatedPixels.ToArray());
+        var pixels = rotatedPixels.ToArray();
+        if (rotation != Rotation.HalfCircle)
+            texture.Reinitialize(texture.height, texture.width);
+        texture.SetPixels32(pixels);
         texture.Apply();
     }
 }

@@ -238,7 +238,9 @@ public class CallTests
             Assert.DoesNotContain("(Suggestion) 48 heures", app.Screen);
             app.Do("hover Diète");
             Assert.Contains("(Suggestion) 48 heures", app.Screen);
-            app.Do("click 48 heures", "type conduite Promenade", "key Return");
+            // Leaving onto empty space closes the list.
+            Assert.DoesNotContain("(Suggestion) 48 heures", app.Do("hover"));
+            app.Do("hover Diète", "click 48 heures", "type conduite Promenade", "key Return");
             Assert.Contains("-Smecta", app.Screen);
             Assert.Contains("1 sachet 3 fois par jour pendant 3 jours", app.Screen);
 
@@ -451,14 +453,14 @@ public class CallTests
     }
 
     [Theory]
-    [InlineData(Texture2DExtensions.Rotation.Left, 2, 1)]
-    [InlineData(Texture2DExtensions.Rotation.Right, 0, 1)]
-    [InlineData(Texture2DExtensions.Rotation.HalfCircle, 1, 2)]
-    public void TextureRotatesInPlace(Texture2DExtensions.Rotation rotation, int x, int y)
+    [InlineData(Texture2DExtensions.Rotation.Left, 2, 3, 1, 2)]
+    [InlineData(Texture2DExtensions.Rotation.Right, 2, 3, 0, 0)]
+    [InlineData(Texture2DExtensions.Rotation.HalfCircle, 3, 2, 0, 1)]
+    public void TextureRotatesInPlace(Texture2DExtensions.Rotation rotation, int width, int height, int x, int y)
     {
-        Texture2D texture = Marked(3, 3, 1, 0);
+        Texture2D texture = Marked(3, 2, 2, 0);
         texture.Rotate(rotation);
-        Assert.Equal(new[] { 3, 3, x, y }, Mark(texture));
+        Assert.Equal(new[] { width, height, x, y }, Mark(texture));
     }
 
     // Source pixels carry r = 20 x, g = 20 y: the target pixel shows where it was sampled (bilinear between two).

@@ -445,6 +445,13 @@ public class ClinicTests
             app.Do("click Compte", "click Changer le mot de passe", "type ancien secret12", "type nouveau court1", "type nouveau2 court1");
             Assert.Contains("Erreur\n400\nVotre mot de passe doit faire plus de 8 caractères.", app.Do("click Valider le mot de passe"));
             Assert.Equal("secret12", app.Store.Users[1].Password);
+            // No answer at all (offline): the panel shows this failure, not the one before, and requests go on.
+            string[] change = { "click Fermer", "click Changer le mot de passe", "type ancien secret12", "type nouveau longsecret1", "type nouveau2 longsecret1", "click Valider le mot de passe" };
+            RequestsManager.baseUrl = "http://127.0.0.1:9/api/";
+            Assert.Contains("Un problème est survenu\n0\n(Fermer)", app.Do(change));
+            RequestsManager.baseUrl = app.Server.Url + "/api/";
+            app.Do(change);
+            Assert.Equal("longsecret1", app.Store.Users[1].Password);
         }
     }
 

@@ -109,7 +109,12 @@ public class OwnerTests
                 World w = Setup(app);
                 SignIn(app);
                 app.Do("click Mes animaux", "click Ajouter un animal", "type name Minou", "click Chat", "click Femelle",
-                    "type mois 3", "type annee 2021", "click Choisir une photo");
+                    "type mois 3", "type annee 2021");
+                // A file that is no picture: the alert is shown and the loading screen goes away.
+                File.WriteAllText(Path.Combine(gallery, "abimee.png"), "?");
+                Assert.DoesNotContain("Chargement...", app.Do("click Choisir une photo"));
+                File.Delete(Path.Combine(gallery, "abimee.png"));
+                app.Do("click Choisir une photo");
                 Assert.Contains("{photo: picture 64x48}", app.Screen);
                 app.Do("click Ajouter l'animal", "click Mes animaux");
                 Store.Animal minou = app.Store.Animals.Values.Single(a => a.Fields["name"] == "Minou");
@@ -247,7 +252,7 @@ public class OwnerTests
 
     [Theory]
     [InlineData("consult?12", 12)]
-    [InlineData("galravo://consult?12", 0)]
+    [InlineData("galravo://consult?12", 12)]
     [InlineData("consult", 0)]
     [InlineData("consult?1?2", 0)]
     public void O6_DeepLinkOnlyTakesConsultAndItsId(string url, int id)
@@ -364,6 +369,14 @@ public class OwnerTests
             Texture2D saved = new Texture2D(2, 2);
             saved.LoadImage(File.ReadAllBytes(file));
             Assert.Equal((8, 8), (forced.width, saved.width));
+
+            // An animal without photo is answered with none each time it is asked for.
+            int milo = (int)app.Api("POST", "animals", w.Owner, new { name = "Milo", species = "CAT", sex = "0", birthDate = "2020-01-01" })["id"];
+            int answers = 0;
+            AnimalPicturesManager.Instance.RequestAnimalPicture(milo, t => answers += t == null ? 1 : 10);
+            Assert.True(EngineLoop.TickUntil(() => answers == 1));
+            AnimalPicturesManager.Instance.RequestAnimalPicture(milo, t => answers += t == null ? 1 : 10);
+            Assert.True(EngineLoop.TickUntil(() => answers == 2));
         }
     }
 }

@@ -37,13 +37,15 @@ public class RulesTests
                 done.Add(name + " " + EngineLoop.PendingWork);
                 // Issued from a callback: waits behind the requests already queued.
                 if (name == "partners?a") get("partners?d");
+                // A callback that throws is answered by the error path, and the queue goes on.
+                if (name == "partners?c") throw new InvalidOperationException(name);
             }, e => done.Add(name + " error " + EngineLoop.PendingWork));
             get("partners?a");
             get("nowhere?b");
             get("partners?c");
             Assert.Equal(1, EngineLoop.PendingWork);
-            Assert.True(EngineLoop.TickUntil(() => done.Count == 4));
-            Assert.Equal(new[] { "partners?a 0", "nowhere?b error 0", "partners?c 0", "partners?d 0" }, done);
+            Assert.True(EngineLoop.TickUntil(() => done.Count == 5));
+            Assert.Equal(new[] { "partners?a 0", "nowhere?b error 0", "partners?c 0", "partners?c error 0", "partners?d 0" }, done);
             Assert.Equal(new[] { "/api/partners?a ", "/api/nowhere?b ", "/api/partners?c ", "/api/partners?d " }, seen);
         }
     }
@@ -140,7 +142,7 @@ public class RulesTests
     }
 
     [Fact]
-    public void Rules_AppointmentListRefreshCountsRemovedCardsUntilTheFrameEnds()
+    public void Rules_AppointmentListRefreshShowsNoneOnceEmpty()
     {
         using (App app = new App())
         {
@@ -156,8 +158,8 @@ public class RulesTests
             app.Console.Settle(1f, 31f);
             string screen = app.Console.Screen();
             Assert.Equal(0, Cards(screen));
-            // The old card still counted when the list was rebuilt, so the "none" text stays hidden.
-            Assert.DoesNotContain("Aucun rendez-vous à venir.", screen);
+            // The old card is still a child when the list is rebuilt, and the "none" text shows all the same.
+            Assert.Contains("Aucun rendez-vous à venir.", screen);
             Assert.Contains("(Démarrer la consultation) [disabled]", screen);
         }
     }

@@ -148,6 +148,8 @@ public class SharedTests
             string screen = app.Do("click Télécharger");
             Assert.True(Application.QuitRequested);
             Assert.DoesNotContain("Une mise à jour", screen);
+            // Accepting runs no "Ignorer": the app quits without opening its login screen.
+            Assert.DoesNotContain("Connexion", screen);
             // A pop-up that only informs has no accept button.
             Seed.Clinic(app.Store);
             app.Start(false);

@@ -99,7 +99,8 @@ namespace UnityEngine.Networking
     public class UnityWebRequest
     {
         public string error;
-        internal Dictionary<string, string> responseHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        // null until an answer comes, as when the device is offline.
+        internal Dictionary<string, string> responseHeaders;
 
         public Dictionary<string, string> GetResponseHeaders() => responseHeaders;
     }
@@ -129,6 +130,8 @@ namespace Proyecto26
     {
         public long StatusCode { get; }
         public string Response { get; }
+
+        public RequestException(string message) : base(message) { }
 
         public RequestException(string message, long statusCode, string response) : base(message)
         {
@@ -183,11 +186,12 @@ namespace Proyecto26
         // request.error is set for an HTTP status of 400 or more, or when no answer came (StatusCode 0).
         static async Task<ResponseHelper> Send(HttpRequestMessage message, UnityWebRequest request)
         {
-            ResponseHelper response = new ResponseHelper { Headers = request.responseHeaders };
+            ResponseHelper response = new ResponseHelper();
             try
             {
                 using (HttpResponseMessage answer = await client.SendAsync(message))
                 {
+                    response.Headers = request.responseHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
                     response.StatusCode = (long)answer.StatusCode;
                     response.Data = await answer.Content.ReadAsByteArrayAsync();
                     response.Text = Encoding.UTF8.GetString(response.Data);

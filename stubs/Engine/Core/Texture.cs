@@ -83,6 +83,13 @@ namespace UnityEngine
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
 
+        // New size, pixels cleared.
+        public bool Reinitialize(int width, int height)
+        {
+            Init(width, height, format);
+            return true;
+        }
+
         public bool LoadImage(byte[] data)
         {
             StbImageSharp.ImageResult img;

@@ -52,6 +52,8 @@ namespace UnityEngine
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
         bool IEngineWaitable.IsDone { get { return isDone; } }
 
+        public void Dispose() { data = null; }
+
         public Texture2D texture
         {
             get

@@ -1,4 +1,4 @@
-// Stand-in for the DOTween plug-in (DG.Tweening): sequences and Graphic.DOFade; the plug-in is not available here.
+// Stand-in for the DOTween plug-in (DG.Tweening): sequences, Graphic.DOFade and DOKill; the plug-in is not available here.
 // Tweens advance on EngineLoop.Ticking (linear ease) and are dropped on EngineLoop.Resetting.
 using System;
 using System.Collections.Generic;
@@ -33,7 +33,7 @@ namespace DG.Tweening
 
     public class Tweener : Tween
     {
-        private readonly UnityEngine.Object target;
+        internal readonly UnityEngine.Object target;
         private readonly Func<float> getter;
         private readonly Action<float> setter;
         private readonly float endValue;
@@ -123,6 +123,15 @@ namespace DG.Tweening
         internal static void Add(Tween t) { tweens.Add(t); }
         internal static void Remove(Tween t) { tweens.Remove(t); }
 
+        // Kills the running tweens of target, without their completion; returns how many.
+        internal static int Kill(UnityEngine.Object target)
+        {
+            List<Tween> found = tweens.FindAll(t => t is Tweener && ((Tweener)t).target == target);
+            foreach (Tween t in found) t.killed = true;
+            tweens.RemoveAll(found.Contains);
+            return found.Count;
+        }
+
         private static void Update(float deltaTime)
         {
             foreach (var t in tweens.ToArray())
@@ -139,6 +148,14 @@ namespace DG.Tweening
         {
             t.onComplete = action;
             return t;
+        }
+    }
+
+    public static class ShortcutExtensions
+    {
+        public static int DOKill(this Component target)
+        {
+            return DOTween.Kill(target);
         }
     }
 
