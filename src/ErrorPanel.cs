@@ -107,21 +107,7 @@ public class ErrorPanel : SerializedMonoBehaviour
         }
 
         // With an empty response body the panel shows the title and the status code alone.
-        foreach (TMP_Text tt in errorTitlesTextObjects)
-        {
-            tt.text = errorTitle;
-        }
-        errorCodeTextObject.text = errorCode;
-        
-        if (string.IsNullOrEmpty(msg))
-        {
-            errorMessageTextObject.gameObject.SetActive(false);
-        }
-        else
-        {
-            errorMessageTextObject.gameObject.SetActive(true);
-            errorMessageTextObject.text = msg;
-        }
+        DisplayCustom(errorTitle, errorCode, msg);
     }
 }
 
