@@ -9,10 +9,10 @@ public class Client:Owner
     public List<Animal> animals;
 
 
-    public static Client FromJsonbject(JSONObject owner)
+    public static new Client FromJSONObject(JSONObject owner)
     {
         // Owner fields are copied one by one into a new Client; fields not listed here are lost.
-        Owner client = Owner.FronJsonObject(owner);
+        Owner client = Owner.FromJSONObject(owner);
         Debug.Log("o ok");
         Client result = new Client();
 		result.civility = client.civility;

@@ -61,7 +61,7 @@ public class ClinicManager : MonoBehaviour
                                 data.GetField(key,
                                     consult =>
                                     {
-                                        clientsList.Add(Client.FromJsonbject(consult));
+                                        clientsList.Add(Client.FromJSONObject(consult));
                                     }, JSONUtilities.FailedGetField);
 
                                 Debug.Log(key + " done");
@@ -327,7 +327,7 @@ public class ClinicManager : MonoBehaviour
             {
                 foreach (JSONObject vet in data.list)
                 {
-                    vets.Add(Veterinary.FromJSONbject(vet));
+                    vets.Add(Veterinary.FromJSONObject(vet));
                 }
             }
         }, JSONUtilities.FailedGetField);

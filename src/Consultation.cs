@@ -3,7 +3,7 @@ using System.Globalization;
 using UnityEngine;
 
 /// <summary>
-/// Plain data record for one consultation, filled by FromJSONbject from a server JSON object.
+/// Plain data record for one consultation, filled by FromJSONObject from a server JSON object.
 /// </summary>
 [Serializable]
 public class Consultation
@@ -40,7 +40,7 @@ public class Consultation
     /// The id is passed in because the server keys each consultation by id rather than storing it
     /// inside the object.
     /// </summary>
-    public static Consultation FromJSONbject(JSONObject consult, int id)
+    public static Consultation FromJSONObject(JSONObject consult, int id)
     {
         Consultation consultation = new Consultation();
         consultation.id = id;
@@ -65,7 +65,7 @@ public class Consultation
                 // consultation keeps veterinary and the vet names null.
                 consult.GetField("vet", delegate (JSONObject vet)
                 {
-                    consultation.veterinary = Veterinary.FromJSONbject(vet);
+                    consultation.veterinary = Veterinary.FromJSONObject(vet);
 
                     vet.GetField("firstname", delegate (JSONObject firstname)
                     {
@@ -119,7 +119,7 @@ public class Consultation
 
         consult.GetField("owner", delegate (JSONObject owner)
         {
-            consultation.owner = Owner.FronJsonObject(owner);
+            consultation.owner = Owner.FromJSONObject(owner);
         }, JSONUtilities.FailedGetField);
 
         consult.GetField("price", delegate (JSONObject price)

@@ -107,7 +107,7 @@ public class ConsultationsManager : MonoBehaviour
                             Debug.Log(consultID);
                             data.GetField(consultID, delegate (JSONObject consult)
                             {
-                                consults.Add(Consultation.FromJSONbject(consult, int.Parse(consultID)));
+                                consults.Add(Consultation.FromJSONObject(consult, int.Parse(consultID)));
                             }, JSONUtilities.FailedGetField);
                             Debug.Log(consultID+" done");
                         }
@@ -164,7 +164,7 @@ public class ConsultationsManager : MonoBehaviour
                             Debug.Log(consultID);
                             data.GetField(consultID, delegate (JSONObject consult)
                             {
-                                futureConsultations.Add(Consultation.FromJSONbject(consult, int.Parse(consultID)));
+                                futureConsultations.Add(Consultation.FromJSONObject(consult, int.Parse(consultID)));
                             }, JSONUtilities.FailedGetField);
                         }
                     }

@@ -15,7 +15,7 @@ public class Owner
 	/// Missing fields are logged and keep their defaults (0 or null); a non-numeric id or civility
 	/// throws.
 	/// </summary>
-	public static Owner FronJsonObject(JSONObject owner)
+	public static Owner FromJSONObject(JSONObject owner)
 		{
 		Owner o = new Owner();
         owner.GetField("id", delegate(JSONObject id)

@@ -18,7 +18,7 @@ public class Veterinary
     /// id, firstname and lastname are reported through FailedGetField; the other fields are
     /// optional. A non-numeric id makes Int32.Parse throw.
     /// </summary>
-    public static Veterinary FromJSONbject(JSONObject vet)
+    public static Veterinary FromJSONObject(JSONObject vet)
     {
 
         Veterinary veto = new Veterinary();

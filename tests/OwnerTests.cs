@@ -303,7 +303,7 @@ public class OwnerTests
 
     static Consultation Parse(string fields)
     {
-        return Consultation.FromJSONbject(new JSONObject("{\"type\":\"CONSLT\",\"animal\":{\"id\":1,\"name\":\"Rex\",\"photo\":null}," +
+        return Consultation.FromJSONObject(new JSONObject("{\"type\":\"CONSLT\",\"animal\":{\"id\":1,\"name\":\"Rex\",\"photo\":null}," +
             "\"vet\":{\"id\":3,\"firstname\":\"Paul\",\"lastname\":\"Durand\"},\"owner\":{\"id\":2,\"civility\":1,\"firstname\":\"A\",\"lastname\":\"B\",\"phone\":\"0\"}," +
             "\"clinic\":{\"name\":\"C\"}," + fields + "}"), 7);
     }
