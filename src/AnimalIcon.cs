@@ -39,11 +39,11 @@ public class AnimalIcon : MonoBehaviour {
     /// <summary>
     /// Selected icons are fully opaque and show selectObject. Unselected ones are half transparent.
     /// </summary>
-    public void SelectedFeedback(bool a) {
+    public void SelectedFeedback(bool selected) {
         var c = displayer.image.color;
-        c.a = a ? 1f : 0.5f;
+        c.a = selected ? 1f : 0.5f;
         displayer.image.color = c;
 
-        selectObject.SetActive(a);
+        selectObject.SetActive(selected);
     }
 }

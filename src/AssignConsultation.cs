@@ -43,7 +43,6 @@ public class AssignConsultation : MonoBehaviour {
         card.FeedConsultation(consultation);
 
         gameObject.SetActive(true);
-        System.DateTime now = System.DateTime.Now;
 
         // The label text must contain the "{0}" placeholder. Its first text is kept as the template.
         contactNameTemplate = contactNameTemplate ?? contactNameTextObject.text;
@@ -61,9 +60,9 @@ public class AssignConsultation : MonoBehaviour {
         int vetId = veterinariesDico[vets.options[vets.value].text];
         // zzz appends the local offset, for example "14:30:00+01:00". In a custom format ':' is
         // the culture's time separator, which is a colon for fr-FR.
-        string json = assignDate.ToString("yyyy-MM-ddTHH:mm:sszzz", CultureInfo.CreateSpecificCulture("fr-FR"));
+        string date = assignDate.ToString("yyyy-MM-ddTHH:mm:sszzz", CultureInfo.CreateSpecificCulture("fr-FR"));
 
-        FindObjectOfType<ClinicConsultationLister>().AssignConsultation(curConsult.id, json, vetId);
+        FindObjectOfType<ClinicConsultationLister>().AssignConsultation(curConsult.id, date, vetId);
         gameObject.SetActive(false);
     }
 

@@ -106,7 +106,7 @@ public class CallManager : MonoBehaviour, IPayloadReceiver
             };
                     app.callCleanedUp += CleanedUp;
         app.callAccepted += Accepted;
-        app.callAborted += Bug;
+        app.callAborted += Aborted;
 
         app.callProperlyEnded += Disconnect;
         app.callPausedByVet += Paused;
@@ -177,14 +177,14 @@ public class CallManager : MonoBehaviour, IPayloadReceiver
         // reopen popups on the next panel.
         app.callAccepted -= Accepted;
         app.callCleanedUp -= CleanedUp;
-        app.callAborted -= Bug;
+        app.callAborted -= Aborted;
 
         app.callProperlyEnded -= Disconnect;
         Debug.Log("Proper disconnect");
         InterfaceManager.Instance.ShowScreen(InterfaceManager.Instance.truePanel, this.consultation, false, 0.5f);
     }
 
-    void Bug(Byn.Awrtc.CallEndedEventArgs obj)
+    void Aborted(Byn.Awrtc.CallEndedEventArgs obj)
     {
         Debug.Log("Error");
     }

@@ -56,16 +56,16 @@ public class ClientsManager : SerializedMonoBehaviour
         }
 
         //Genere une ligne de contact pour chaque animal
-        foreach (Client item in clients)
+        foreach (Client client in clients)
         {
             // One row per animal, so a client with no animals gets no row and one with three gets
             // three.
-            foreach (Animal item2 in item.animals)
+            foreach (Animal animal in client.animals)
             {
-                Debug.Log(item.GetFormattedName(true));
+                Debug.Log(client.GetFormattedName(true));
 
-                RowContact rdv = Instantiate(rowContactPrefab, listTransform);
-                rdv.FeedContact(item.GetFormattedName(true), item.phone, item2.name, item2.species == "DOG");
+                RowContact row = Instantiate(rowContactPrefab, listTransform);
+                row.FeedContact(client.GetFormattedName(true), client.phone, animal.name, animal.species == "DOG");
             }
 
         }

@@ -59,11 +59,11 @@ public class ClinicConsultationLister : MonoBehaviour
         }
     }
 
-    public void CancelAppointment(RDVCard rDVCard)
+    public void CancelAppointment(RDVCard consultationCard)
     {
         // The cancel call runs only on "Valider"; "Fermer" just closes.
         InterfaceManager.Instance.RequestModal("Confirmer l'annulation de la consultation ?",
-            () => { ClinicManager.Instance.consultationsManager.CancelAppointment(rDVCard.consultationData.id); },
+            () => { ClinicManager.Instance.consultationsManager.CancelAppointment(consultationCard.consultationData.id); },
             null, "Fermer", "Valider");
     }
 

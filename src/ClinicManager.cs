@@ -59,9 +59,9 @@ public class ClinicManager : MonoBehaviour
                             {
                                 Debug.Log(key);
                                 data.GetField(key,
-                                    consult =>
+                                    client =>
                                     {
-                                        clientsList.Add(Client.FromJSONObject(consult));
+                                        clientsList.Add(Client.FromJSONObject(client));
                                     }, JSONUtilities.FailedGetField);
 
                                 Debug.Log(key + " done");
@@ -170,13 +170,13 @@ public class ClinicManager : MonoBehaviour
 
     public void ChangePassword(string oldPw, string newPw, Action successCallback = null, Action failureCallback = null)
     {
-        JSONObject instance = new JSONObject();
-        instance.AddField("oldPassword", oldPw);
-        instance.AddField("newPassword", newPw);
+        JSONObject body = new JSONObject();
+        body.AddField("oldPassword", oldPw);
+        body.AddField("newPassword", newPw);
         // A password that fails the check sends no request and calls neither callback.
         if (RequestsValidation.CheckPassword(newPw))
         {
-            GalraVoRequests.EditPassword(GetClinicId(), instance,
+            GalraVoRequests.EditPassword(GetClinicId(), body,
                 x => successCallback?.Invoke(),
                 y =>
                 {

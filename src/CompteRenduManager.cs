@@ -105,15 +105,15 @@ public class CompteRenduManager : MonoBehaviour
         savedReport = GetConsultationJSON(false);
         savedPrescription = GetOrdonnanceJSON();
 
-        JSONObject temp = new JSONObject(JSONObject.Type.ARRAY);
+        JSONObject medicines = new JSONObject(JSONObject.Type.ARRAY);
 
-        foreach (SelectedEntry label in medicine.entries)
+        foreach (SelectedEntry entry in medicine.entries)
         {
             // Line breaks are stored as the literal text "\r\n", which ParsePrescription turns
             // back.
-            temp.Add(label.label.Trim().Replace("\r","").Replace("\n","\\r\\n"));
+            medicines.Add(entry.label.Trim().Replace("\r","").Replace("\n","\\r\\n"));
         }
-        savedPrescription.AddField("medicines", temp);
+        savedPrescription.AddField("medicines", medicines);
         File.WriteAllText(GetPath(true), savedReport.ToString(true));
         File.WriteAllText(GetPath(false), savedPrescription.ToString(true));
     }
@@ -318,19 +318,19 @@ public class CompteRenduManager : MonoBehaviour
 
         string recommandations = this.recommandations.text;
         string examen = this.examen.text;
-        string diagnstic = "";
+        string hypotheses = "";
         foreach (SelectedEntry hypo in this.diasgnostics.entries)
         {
-            diagnstic = diagnstic + hypo.label + "\n";
+            hypotheses = hypotheses + hypo.label + "\n";
         }
-        string ages = "";
-        foreach (SelectedEntry actions in this.CAT.entries)
+        string takeActions = "";
+        foreach (SelectedEntry action in this.CAT.entries)
         {
-			Debug.Log(actions.label);
+			Debug.Log(action.label);
             // A label missing from videos (a care entry typed freely) gets an empty video.
-            this.videos.TryGetValue(actions.label.Trim().Replace("\r",""), out string video);
-            ages = ages + actions.label.Trim().Replace("\r","")+"|" + video;
-            ages = ages + "\n";
+            this.videos.TryGetValue(action.label.Trim().Replace("\r",""), out string video);
+            takeActions = takeActions + action.label.Trim().Replace("\r","")+"|" + video;
+            takeActions = takeActions + "\n";
         }
 
 
@@ -373,8 +373,8 @@ public class CompteRenduManager : MonoBehaviour
         consult.SetField("reportReasons", CleanEscapeEverything(motifs));
         consult.SetField("reportRecommandations", CleanEscapeEverything(recommandations));
         consult.SetField("reportExamination", CleanEscapeEverything(examen));
-        consult.SetField("reportHypotheses", CleanEscapeEverything(diagnstic));
-        consult.SetField("reportTakeActions", CleanEscapeEverything(ages));
+        consult.SetField("reportHypotheses", CleanEscapeEverything(hypotheses));
+        consult.SetField("reportTakeActions", CleanEscapeEverything(takeActions));
 
         JSONObject picturesInfo = new JSONObject(JSONObject.Type.ARRAY);
         foreach (ExamShot shot in shots)

@@ -19,12 +19,12 @@ public class ConsultIcon : MonoBehaviour
         lister.Select(this);
     }
 
-    public void SelectedFeedback(bool a)
+    public void SelectedFeedback(bool selected)
     {
         Color c = displayer.color;
         // Unselected icons are shown at half opacity.
-        c.a = a ? 1 : 0.5f;
+        c.a = selected ? 1 : 0.5f;
         displayer.color = c;
-        selectObject.SetActive(a);
+        selectObject.SetActive(selected);
     }
 }

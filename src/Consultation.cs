@@ -85,13 +85,13 @@ public class Consultation
         {
             DateTime.TryParse(JSONUtilities.GetCleanString(startedAt), out consultation.startedAt);
         }, JSONUtilities.FailedOptionalField);
-        consult.GetField("hungUpAt", delegate (JSONObject startedAt)
+        consult.GetField("hungUpAt", delegate (JSONObject hungUpAt)
         {
-            DateTime.TryParse(JSONUtilities.GetCleanString(startedAt), out consultation.hungUpAt);
+            DateTime.TryParse(JSONUtilities.GetCleanString(hungUpAt), out consultation.hungUpAt);
         }, JSONUtilities.FailedOptionalField);
-        consult.GetField("finishedAt", delegate (JSONObject startedAt)
+        consult.GetField("finishedAt", delegate (JSONObject finishedAt)
         {
-            DateTime.TryParse(JSONUtilities.GetCleanString(startedAt), out consultation.finishedAt);
+            DateTime.TryParse(JSONUtilities.GetCleanString(finishedAt), out consultation.finishedAt);
         }, JSONUtilities.FailedOptionalField);
 
         // Status is derived from the latest timestamp present, checked from last stage to first,

@@ -48,7 +48,7 @@ public class ConsultationsManager : MonoBehaviour
 
     internal void CancelAppointment(int id)
     {
-        OwnerRequests.CancelConsultation(id, delegate (JSONObject future)
+        OwnerRequests.CancelConsultation(id, delegate (JSONObject response)
         {
             UpdateFutureConsultations();
 
@@ -189,7 +189,7 @@ public class ConsultationsManager : MonoBehaviour
         request.AddField("vetId", vetId);
         GalraVoRequests.AssignConsultation(consultId, 
             request, 
-            delegate (JSONObject future)
+            delegate (JSONObject response)
             {
                 UpdateFutureConsultations();
             }, 

@@ -22,9 +22,9 @@ public class EditClinic : BasePatchInterface
         // Nothing is sent until the user re-enters the password, which travels in the same
         // payload.
         passwordConfirm.RequestConfirmation(
-            y =>
+            password =>
             {
-                data.AddField("password", y);
+                data.AddField("password", password);
                 GalraVoRequests.EditClinic(ClinicManager.Instance.GetClinicId(), data, SuccessCallback,
                     FailureCallback);
             });

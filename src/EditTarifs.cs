@@ -80,9 +80,9 @@ public class EditTarifs : SerializedMonoBehaviour
         request.AddField("email", ClinicManager.Instance.GetUserField("email"));
         request.AddField("timezone", ClinicManager.Instance.GetClinicField("timezone"));
 
-        passwordConfirm.RequestConfirmation(y =>
+        passwordConfirm.RequestConfirmation(password =>
         {
-            request.AddField("password", y);
+            request.AddField("password", password);
             GalraVoRequests.EditTarif(ClinicManager.Instance.GetClinicId(), request,
                 x => ClinicManager.Instance.LoadClinicData(ClinicManager.Instance.GetClinicId(), 
                     () =>

@@ -92,11 +92,11 @@ public class ErrorPanel : SerializedMonoBehaviour
             {
                 JSONObject data = new JSONObject(err.err.Response)["errors"];
                 // The lookup key is the code, " : ", then the message with its quotes removed.
-                var errCode = data["code"].ToString()+" : "+data["message"].ToString().Replace("\"", "");
-                Debug.Log(errCode);
-                if (currentRoute.errors.ContainsKey(errCode))
+                var errorKey = data["code"].ToString()+" : "+data["message"].ToString().Replace("\"", "");
+                Debug.Log(errorKey);
+                if (currentRoute.errors.ContainsKey(errorKey))
                 {
-                    msg = currentRoute.errors[errCode];
+                    msg = currentRoute.errors[errorKey];
                 }
             }
             // A route-specific title replaces the default one only when the CSV gives it one.

@@ -8,8 +8,8 @@ public class Icon : MonoBehaviour
     /// <summary>
     /// Shows the selection marker when true and hides it when false.
     /// </summary>
-    public void SelectedFeedback(bool a)
+    public void SelectedFeedback(bool selected)
     {
-        selectObject.SetActive(a);
+        selectObject.SetActive(selected);
     }
 }

@@ -11,11 +11,11 @@ public class OpacityRadioButton : RadioButton
 
 	public override void Activate(bool v)
 		{
-		foreach(Graphic i in images)
+		foreach(Graphic graphic in images)
 			{
-			var temp = i.color;
+			var temp = graphic.color;
 			temp.a = v ? 1f : 0.5f;
-			i.color = temp;
+			graphic.color = temp;
 			}
 		}
 	}

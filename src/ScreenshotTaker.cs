@@ -19,7 +19,7 @@ public class ScreenshotTaker : MonoBehaviour
     /// <summary>
     /// Mirrors horizontally. With width 640, column 0 goes to column 639.
     /// </summary>
-    Texture2D FlipText(Texture2D original)
+    Texture2D FlipTexture(Texture2D original)
     {
         Texture2D flipped = new Texture2D(original.width, original.height);
         for (int x = 0; x < flipped.width; x++)
@@ -117,7 +117,7 @@ public class ScreenshotTaker : MonoBehaviour
         }
 
         if (stateHandler.GetMobileState().isFrontFacing == false){
-           img = FlipText(img);
+           img = FlipTexture(img);
         }
 
         // The local side shows the picture and tells the other side to take one. Otherwise the

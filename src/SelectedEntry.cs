@@ -19,9 +19,9 @@ public class SelectedEntry : MonoBehaviour
     /// <summary>
     /// The label text must sit on child index 1 and carry a TMP_Text.
     /// </summary>
-    internal void Initiate(Action<SelectedEntry> p, string entryText)
+    internal void Initiate(Action<SelectedEntry> onRemove, string entryText)
     {
-        removeFeedback = p;
+        removeFeedback = onRemove;
         label = entryText;
         transform.GetChild(1).GetComponent<TMP_Text>().text = entryText;
     }

@@ -120,13 +120,13 @@ public class VideoLibrary : MonoBehaviour
         videoPlayer.gameObject.SetActive(false);
     }
 
-    internal void PlayFromIndex(int v)
+    internal void PlayFromIndex(int index)
     {
 
 
         videoPlayer.gameObject.SetActive(true);
 
-        VideoData data = libraryData.library[v];
+        VideoData data = libraryData.library[index];
         videoPlayer.loopPointReached -= HideVideo;
         videoPlayer.loopPointReached += HideVideo;
 
