@@ -15,13 +15,10 @@ public class AnimalsLister : MonoBehaviour {
     public UnityEvent selectCallback;
 
     void Awake() {
-        Transform tr;
-
         // Removes children already under this transform. Destroy is deferred to the end of the
         // frame, so the indices stay valid.
         for(int i = transform.childCount - 1; i >= 0; i--) {
-            tr = transform.GetChild(i);
-            Destroy(tr.gameObject);
+            Destroy(transform.GetChild(i).gameObject);
         }
 
         List<Animal> animals = OwnerManager.Instance.GetAnimals();

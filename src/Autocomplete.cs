@@ -117,8 +117,7 @@ public class Autocomplete : MonoBehaviour
             {
                 // A value containing ':' becomes a category row, and a plain value becomes a
                 // normal entry.
-                var entry = item.Split(':');
-                AddEntry(entry);
+                AddEntry(item.Split(':'));
                 nbChild++;
             }
         }

@@ -196,8 +196,8 @@ public class CallManager : MonoBehaviour, IPayloadReceiver
     public void HideImage(bool isAccepted = true)
     {
 		if(waitingGameObject != null && readyGameObject != null){
-			waitingGameObject.gameObject.SetActive(!isAccepted);
-			readyGameObject.gameObject.SetActive(isAccepted);
+			waitingGameObject.SetActive(!isAccepted);
+			readyGameObject.SetActive(isAccepted);
 		}
 		else{
         startButton.interactable = !isAccepted;

@@ -74,7 +74,7 @@ public class CompteRenduManager : MonoBehaviour
     {
         Consultation consult = callManager.consultation;
 
-        string appPath = Path.Combine(Application.persistentDataPath);
+        string appPath = Application.persistentDataPath;
         // Drafts are keyed by consultation id so several consultations keep separate files.
         string reportName = consult.id + "report.sav";
         string prescriptionName = consult.id + "prescription.sav";
@@ -90,7 +90,7 @@ public class CompteRenduManager : MonoBehaviour
     private string GetPicturePath(int index)
     {
         Consultation consult = callManager.consultation;
-        string appPath = Path.Combine(Path.Combine(Application.persistentDataPath));
+        string appPath = Application.persistentDataPath;
         return Path.Combine(appPath, consult.id + "-" + index + ".png");
     }
 
@@ -173,8 +173,7 @@ public class CompteRenduManager : MonoBehaviour
         reportObject.GetField("reportExamination",
             (JSONObject reportExamination) =>
             {
-                string report = JSONUtilities.GetCleanString(reportExamination).Trim().Replace("\\r", "\r").Replace("\\n", "\n");
-                examen.text = report;
+                examen.text = JSONUtilities.GetCleanString(reportExamination).Trim().Replace("\\r", "\r").Replace("\\n", "\n");
             },
             Debug.Log);
         reportObject.GetField("reportHypotheses",
@@ -224,8 +223,7 @@ public class CompteRenduManager : MonoBehaviour
         prescriptionObject.GetField("reportRecommandations",
             (JSONObject reportRecommendations) =>
             {
-                string recommandations = JSONUtilities.GetCleanString(reportRecommendations).Trim().Replace("\\r", "\r").Replace("\\n", "\n");
-                this.recommandations.text = recommandations;
+                this.recommandations.text = JSONUtilities.GetCleanString(reportRecommendations).Trim().Replace("\\r", "\r").Replace("\\n", "\n");
             },
             Debug.Log);
     }
@@ -353,15 +351,14 @@ public class CompteRenduManager : MonoBehaviour
             shots[i] = new ExamShot();
             if (includePictures)
             {
-                string text = Convert.ToBase64String((taken[i].rawImage.texture as Texture2D).EncodeToPNG());
-                shots[i].data = text;
+                shots[i].data = Convert.ToBase64String((taken[i].rawImage.texture as Texture2D).EncodeToPNG());
             }
             
             shots[i].annotation = taken[i].annotation;
-            shots[i].zoneX1 = taken[i].zones[0].ToString("G", System.Globalization.CultureInfo.InvariantCulture); ;
-            shots[i].zoneY1 = taken[i].zones[1].ToString("G", System.Globalization.CultureInfo.InvariantCulture); ;
-            shots[i].zoneX2 = taken[i].zones[2].ToString("G", System.Globalization.CultureInfo.InvariantCulture); ;
-            shots[i].zoneY2 = taken[i].zones[3].ToString("G", System.Globalization.CultureInfo.InvariantCulture); ;
+            shots[i].zoneX1 = taken[i].zones[0].ToString("G", System.Globalization.CultureInfo.InvariantCulture);
+            shots[i].zoneY1 = taken[i].zones[1].ToString("G", System.Globalization.CultureInfo.InvariantCulture);
+            shots[i].zoneX2 = taken[i].zones[2].ToString("G", System.Globalization.CultureInfo.InvariantCulture);
+            shots[i].zoneY2 = taken[i].zones[3].ToString("G", System.Globalization.CultureInfo.InvariantCulture);
             
             Debug.Log(shots[i].zoneX1);
             Debug.Log(shots[i].zoneY1);
@@ -392,9 +389,6 @@ public class CompteRenduManager : MonoBehaviour
         }
         consult.SetField("examShots", picturesInfo);
         Debug.Log(consult.ToString(true).Replace("\"{","{").Replace("}\"","}"));
-        Proyecto26.RequestHelper requestHelper = new Proyecto26.RequestHelper();
-        requestHelper.Uri = "https://vetservice.example/galravo/api/demo/report";
-        requestHelper.BodyString = consult.ToString(true).Replace("\"{", "{").Replace("}\"", "}");
         return consult;
     }
 

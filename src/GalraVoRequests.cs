@@ -238,12 +238,10 @@ public class GalraVoRequests
     }
 
     /// <summary>
-    /// A delete has no body. The JSONObject created here is never sent.
+    /// A delete has no body.
     /// </summary>
     public static void DeleteVet(int vetId, Action callbackSuccess, Action<RequestError> callbackFailure)
     {
-        JSONObject postData = JSONObject.Create();
-        
         RequestsManager.DeleteRequest($"vets/{vetId}", true, x =>
         {
             callbackSuccess?.Invoke();

@@ -49,7 +49,7 @@ public class PicturesRoaster : MonoBehaviour
     /// </summary>
     string GetPicturePath(int index){
         Consultation consultation = GameObject.FindObjectOfType<CallManager>().consultation;
-        return Path.Combine(Path.Combine(Application.persistentDataPath), consultation.id.ToString() + "-" + index.ToString() + ".png");
+        return Path.Combine(Application.persistentDataPath, consultation.id.ToString() + "-" + index.ToString() + ".png");
     }
     /// <summary>
     /// Deletes from index 0 upward and stops at the first gap; files past a missing index remain.

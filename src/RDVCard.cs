@@ -156,14 +156,12 @@ public class RDVCard : MonoBehaviour
 	    if (priceTextObject != null)
 	    {
 		    // Shows the price after refund: GetTTCPrice 60 minus refundAmount 15 displays "45€.".
-		    var priceLabel = string.Format("{0}€.", consult.GetTTCPrice() - consult.refundAmount);
-		    priceTextObject.text = priceLabel;
+		    priceTextObject.text = string.Format("{0}€.", consult.GetTTCPrice() - consult.refundAmount);
 	    }
 
 	    if (ownerTextObject != null)
 	    {
-		    var ownerName = consult.owner.GetFormattedName(true);
-		    ownerTextObject.text = ownerName;
+		    ownerTextObject.text = consult.owner.GetFormattedName(true);
 	    }
 
 	    if (ownerPhoneTextObject != null)

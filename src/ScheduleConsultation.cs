@@ -80,7 +80,7 @@ public class ScheduleConsultation : MonoBehaviour
         }
 
         if (!string.IsNullOrEmpty(typeLister.Value))
-            consultationTypeLabel = ConsultationType.GetLabelFromTypeString( typeLister.Value.ToString() );
+            consultationTypeLabel = ConsultationType.GetLabelFromTypeString( typeLister.Value );
         else
         {
             consultationTypeLabel = "Aucun";

@@ -37,22 +37,22 @@ public class VetPopUp : MonoBehaviour
 
     public void EditCallback()
     {
-        ClinicManager.Instance.LoadVetsData(new Action(() =>
+        ClinicManager.Instance.LoadVetsData(() =>
         {
             FindObjectOfType<VeterinairesLister>().DisplayVets();
             gameObject.SetActive(false);
-        }));
+        });
     }
 
     public void AddCallback()
     {
-        ClinicManager.Instance.LoadVetsData(new Action(() =>
+        ClinicManager.Instance.LoadVetsData(() =>
         {
             // The lister may be absent here, for example in the first-vet flow. EditCallback
             // instead requires one.
             FindObjectOfType<VeterinairesLister>()?.DisplayVets();
             gameObject.SetActive(false);
-        }));
+        });
     }
 
     public void Activate(Veterinary veterinaryData, bool _firstVet = false)
