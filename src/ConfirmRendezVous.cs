@@ -65,9 +65,7 @@ public class ConfirmRendezVous : MonoBehaviour, IPayloadReceiver
                                             urlData.GetField("href", href =>
                                             {
                                                 consultationURL = JSONUtilities.GetCleanString(href);
-                                                // Deferred by half a second through Invoke, which
-                                                // calls ServePage by name, so renaming that method
-                                                // breaks this.
+                                                // Deferred by half a second through Invoke.
                                                 Invoke(nameof(ServePage), 0.5f);
                                             }, JSONUtilities.FailedGetField);
 

@@ -99,7 +99,7 @@ public class GalraVoRequests
     /// <summary>
     /// Returns the raw ResponseHelper instead of parsed JSON, so the caller can use the body as it
     /// arrived. The trailing false is passed for the loading indicator flag, in the same place
-    /// GetRequest below uses showLoading.
+    /// RequestsManager.GetRequest uses showLoading.
     /// </summary>
     public static void GetOrdonnance(int id, Action<ResponseHelper> callbackSuccess = null, Action<RequestError> callbackFailure = null)
     {

@@ -7,7 +7,7 @@ using TMPro;
 
 /// <summary>
 /// Static wrappers for the pet owner side. GalraVoRead is only an alias for
-/// Proyecto26.RequestsManager.
+/// RequestsManager.
 /// </summary>
 public class OwnerRequests 
 {
