@@ -1,4 +1,4 @@
-// Stand-in for the GalraVo REST API's routes (DESIGN section 6): /api/..., the version files and the payment page.
+// Stand-in for the GalraVo REST API's routes: /api/..., the version files and the payment page.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
